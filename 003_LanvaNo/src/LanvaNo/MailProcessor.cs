@@ -694,11 +694,11 @@ namespace LanvaNo
             // Auto must be resolved before this call; it throws here.
             switch (storageFormat)
             {
-                case EmailStorageFormat.Text:
+                case EmailStorageFormat.PlainText:
                     extension = ".txt";
                     break;
 
-                case EmailStorageFormat.HTML:
+                case EmailStorageFormat.Html:
                     // HTML is stored as .txt when the message has no HTML body, the same fallback
                     // DetermineStorageFormat applies.
                     if (mess.BodyHtml != null)
@@ -711,7 +711,7 @@ namespace LanvaNo
                     }
                     break;
 
-                case EmailStorageFormat.EML:
+                case EmailStorageFormat.Eml:
                     extension = ".eml";
                     break;
 
@@ -780,7 +780,7 @@ namespace LanvaNo
 
             // EML, and simple naming, bypass the content-hash map. For them no repeated part is
             // skipped and no cid reference is rewritten.
-            if (format == EmailStorageFormat.HTML || format == EmailStorageFormat.Text)
+            if (format == EmailStorageFormat.Html || format == EmailStorageFormat.PlainText)
             {
                 if (manager.ApplicationSettings.SimpleAttachmentNaming)
                     strFilename = GenerateAttachmentFileName(attachment);
@@ -1636,7 +1636,7 @@ namespace LanvaNo
                 // EML keeps inline parts inside the stored .eml file, so only real attachments are
                 // extracted. The other formats walk every entity, so inline images get their own
                 // documents for the rewritten HTML.
-                if (storageFormat == EmailStorageFormat.EML)
+                if (storageFormat == EmailStorageFormat.Eml)
                 {
                     entitiesToProcess = mess.Attachments;
                 }
@@ -1723,7 +1723,7 @@ namespace LanvaNo
 
                 // The EML file is written from mess itself, so removing tags from the body string
                 // would not reach it.
-                if (manager.ApplicationSettings.RemoveProcessedTags && storageFormat != EmailStorageFormat.EML)
+                if (manager.ApplicationSettings.RemoveProcessedTags && storageFormat != EmailStorageFormat.Eml)
                 {
                     mailMessageBody = m_TagDefs.RemoveTags(mailMessageBody);
                 }
@@ -1732,20 +1732,20 @@ namespace LanvaNo
 
                 switch (storageFormat)
                 {
-                    case EmailStorageFormat.Text:
+                    case EmailStorageFormat.PlainText:
                         WriteStringToTextFile(mailMessageBody, tempCurrMsgFilename);
                         break;
                     // Auto is resolved by DetermineStorageFormat before this point.
                     case EmailStorageFormat.Auto:
                         log.Error(Resource.MailProcessor_StorageFormatError);
                         break;
-                    case EmailStorageFormat.HTML:
+                    case EmailStorageFormat.Html:
                         // UTF-8 can carry any character of the HTML body. StreamWriter writes a
                         // UTF-8 byte order mark with Encoding.UTF8.
                         encoding = Encoding.UTF8;
                         WriteStringToHtmlFile(mailMessageBody, tempCurrMsgFilename, encoding);
                         break;
-                    case EmailStorageFormat.EML:
+                    case EmailStorageFormat.Eml:
                         mess.ToFile(tempCurrMsgFilename);
                         break;
                 }
@@ -1883,7 +1883,7 @@ namespace LanvaNo
             // EML and Auto return "": the EML file is written from the message itself.
             switch (storageFormat)
             {
-                case EmailStorageFormat.HTML:
+                case EmailStorageFormat.Html:
                     // cid references are rewritten only when isEmbeddedMessage is true.
                     if (isEmbeddedMessage)
                     {
@@ -1894,7 +1894,7 @@ namespace LanvaNo
                         str = GetBodyHtml(msg);
                     }
                     break;
-                case EmailStorageFormat.Text:
+                case EmailStorageFormat.PlainText:
                     str = this.GetBodyText(msg);
                     break;
             }
@@ -1927,36 +1927,36 @@ namespace LanvaNo
             // yields Auto, which GenerateMessageFileName rejects.
             switch (manager.ApplicationSettings.EmailStorageFormat)
             {
-                case EmailStorageFormat.Text:
-                    wantStorageFormat = EmailStorageFormat.Text; // store as Plain Text
+                case EmailStorageFormat.PlainText:
+                    wantStorageFormat = EmailStorageFormat.PlainText; // store as Plain Text
                     break;
                 case EmailStorageFormat.Auto:
                     if (mess.BodyHtml != null)
                     {
-                        wantStorageFormat = EmailStorageFormat.HTML; // store as HTML
+                        wantStorageFormat = EmailStorageFormat.Html; // store as HTML
                     }
                     else if (mess.BodyText != null)
                     {
-                        wantStorageFormat = EmailStorageFormat.Text; // store as Plain Text
+                        wantStorageFormat = EmailStorageFormat.PlainText; // store as Plain Text
                     }
                     else
                     {
-                        wantStorageFormat = EmailStorageFormat.EML; // Invalid email...we give it EML
+                        wantStorageFormat = EmailStorageFormat.Eml; // Invalid email...we give it EML
                     }
 
                     break;
-                case EmailStorageFormat.HTML:
+                case EmailStorageFormat.Html:
                     if (mess.BodyHtml != null)
                     {
-                        wantStorageFormat = EmailStorageFormat.HTML; // store as HTML
+                        wantStorageFormat = EmailStorageFormat.Html; // store as HTML
                     }
                     else
                     {
-                        wantStorageFormat = EmailStorageFormat.Text; // store as Plain Text
+                        wantStorageFormat = EmailStorageFormat.PlainText; // store as Plain Text
                     }
                     break;
-                case EmailStorageFormat.EML:
-                    wantStorageFormat = EmailStorageFormat.EML; // entire EML
+                case EmailStorageFormat.Eml:
+                    wantStorageFormat = EmailStorageFormat.Eml; // entire EML
                     break;
             }
 
@@ -2185,7 +2185,7 @@ namespace LanvaNo
                 else
                 {
                     // Same path but different content: a new version, or a numbered name.
-                    if (HashMatches(docFullPathInVault, hashcode.ToString()) == false)
+                    if (HashMatches(docFullPathInVault, hashcode is uint ? ((uint)hashcode).ToString("X8") : hashcode.ToString()) == false)
                     {
                         //do not report errors on status messages
                         if (manager.ApplicationSettings.AllowImportAttachmentsAsVersions == true)
@@ -2468,6 +2468,7 @@ namespace LanvaNo
 
             foreach (string propertyName in m_Assignments.Keys)
             {
+                emailtext.Length = 1; // each property lists only its own keywords
                 string[] keywords = GetKeywordsOfAssignment(propertyName);
 
                 if (keywords != null)

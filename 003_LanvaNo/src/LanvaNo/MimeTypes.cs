@@ -29,7 +29,7 @@ namespace LanvaNo
                 string fileName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "MimeTypes.txt");
                 foreach (string line in File.ReadAllLines(fileName))
                 {
-                    // Each line is "extension;type", lower-cased and trimmed; lines with fewer
+                    // Each line is "media type;extension", lower-cased and trimmed; lines with fewer
                     // than two fields are skipped and the first entry for a duplicate key wins.
                     string[] parts = line.Split(new char[] { ';' });
                     if (parts.Length >= 2 && !list.ContainsKey(parts[0].ToLower().Trim()))

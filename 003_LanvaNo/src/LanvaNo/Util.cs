@@ -165,12 +165,12 @@ namespace LanvaNo
             if (folderName.IndexOfAny(new char[] { '?', '*', ':' }) >= 0)
                 return string.Format(Resource.Util_CheckFoldersMsg1, folderName);
 
-            // is the path rooted?
-            if (!Path.IsPathRooted(folderName))
+            // is the path rooted? (vault paths use '\' on every platform, so Path's checks do not fit)
+            if (!folderName.StartsWith(@"\"))
                 return string.Format(Resource.Util_CheckFoldersMsg2, folderName);
 
             // is the drive a UNC drive?
-            if (Path.GetPathRoot(folderName) != @"\")
+            if (folderName.StartsWith(@"\\"))
                 return string.Format(Resource.Util_CheckFoldersMsg2, folderName);
 
             string[] parts = folderName.Split('\\');

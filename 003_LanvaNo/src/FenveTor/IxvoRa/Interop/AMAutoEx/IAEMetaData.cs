@@ -2,6 +2,7 @@ namespace FenveTor.IxvoRa.Interop.AMAutoEx
 {
     using FenveTor.IxvoRa.Interop.AMAutoSO;
     using System;
+    using System.Reflection;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 

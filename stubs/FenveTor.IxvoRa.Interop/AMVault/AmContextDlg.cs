@@ -1,0 +1,10 @@
+// Stand-in declaration of the vault client's COM dialog for choosing a work area. Mono has no COM
+// activation, so nothing implements it here: see README.md beside the project.
+namespace FenveTor.IxvoRa.Interop.AMVault
+{
+    public interface AmContextDlg
+    {
+        AmVaultLink SelectedVault { get; set; }
+        bool ShowWorkAreaDlg(int hWndParent);
+    }
+}
