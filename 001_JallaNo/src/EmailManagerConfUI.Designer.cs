@@ -381,7 +381,7 @@ namespace JallaNo
             // chkMBoxSSL
             // 
             resources.ApplyResources(this.chkMBoxSSL, "chkMBoxSSL");
-            this.chkMBoxSSL.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.mailBoxBindingSource, "UseSSL", true));
+            this.chkMBoxSSL.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.mailBoxBindingSource, "UseSSL", true));
             this.helpProvider1.SetHelpString(this.chkMBoxSSL, resources.GetString("chkMBoxSSL.HelpString"));
             this.chkMBoxSSL.Name = "chkMBoxSSL";
             this.helpProvider1.SetShowHelp(this.chkMBoxSSL, ((bool)(resources.GetObject("chkMBoxSSL.ShowHelp"))));
@@ -464,7 +464,7 @@ namespace JallaNo
             // chkUseNotifications
             // 
             resources.ApplyResources(this.chkUseNotifications, "chkUseNotifications");
-            this.chkUseNotifications.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "UseStatusNotification", true));
+            this.chkUseNotifications.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "UseStatusNotification", true));
             this.helpProvider1.SetHelpString(this.chkUseNotifications, resources.GetString("chkUseNotifications.HelpString"));
             this.chkUseNotifications.Name = "chkUseNotifications";
             this.helpProvider1.SetShowHelp(this.chkUseNotifications, ((bool)(resources.GetObject("chkUseNotifications.ShowHelp"))));
@@ -474,7 +474,7 @@ namespace JallaNo
             // chkSettingsStoreUnmapped
             // 
             resources.ApplyResources(this.chkSettingsStoreUnmapped, "chkSettingsStoreUnmapped");
-            this.chkSettingsStoreUnmapped.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "StoreUnmappedUsers", true));
+            this.chkSettingsStoreUnmapped.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "StoreUnmappedUsers", true));
             this.helpProvider1.SetHelpString(this.chkSettingsStoreUnmapped, resources.GetString("chkSettingsStoreUnmapped.HelpString"));
             this.chkSettingsStoreUnmapped.Name = "chkSettingsStoreUnmapped";
             this.helpProvider1.SetShowHelp(this.chkSettingsStoreUnmapped, ((bool)(resources.GetObject("chkSettingsStoreUnmapped.ShowHelp"))));
@@ -484,7 +484,7 @@ namespace JallaNo
             // chkSettingImportUnmapped
             // 
             resources.ApplyResources(this.chkSettingImportUnmapped, "chkSettingImportUnmapped");
-            this.chkSettingImportUnmapped.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "ImportForUnmapped", true));
+            this.chkSettingImportUnmapped.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "ImportForUnmapped", true));
             this.helpProvider1.SetHelpString(this.chkSettingImportUnmapped, resources.GetString("chkSettingImportUnmapped.HelpString"));
             this.chkSettingImportUnmapped.Name = "chkSettingImportUnmapped";
             this.helpProvider1.SetShowHelp(this.chkSettingImportUnmapped, ((bool)(resources.GetObject("chkSettingImportUnmapped.ShowHelp"))));
@@ -494,7 +494,7 @@ namespace JallaNo
             // chkSettingsThumbnails
             // 
             resources.ApplyResources(this.chkSettingsThumbnails, "chkSettingsThumbnails");
-            this.chkSettingsThumbnails.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "GenerateThumbnails", true));
+            this.chkSettingsThumbnails.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "GenerateThumbnails", true));
             this.helpProvider1.SetHelpString(this.chkSettingsThumbnails, resources.GetString("chkSettingsThumbnails.HelpString"));
             this.chkSettingsThumbnails.Name = "chkSettingsThumbnails";
             this.helpProvider1.SetShowHelp(this.chkSettingsThumbnails, ((bool)(resources.GetObject("chkSettingsThumbnails.ShowHelp"))));
@@ -504,7 +504,7 @@ namespace JallaNo
             // chkSettingsLogSkippedMsgs
             // 
             resources.ApplyResources(this.chkSettingsLogSkippedMsgs, "chkSettingsLogSkippedMsgs");
-            this.chkSettingsLogSkippedMsgs.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "LogSkipped", true));
+            this.chkSettingsLogSkippedMsgs.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "LogSkipped", true));
             this.helpProvider1.SetHelpString(this.chkSettingsLogSkippedMsgs, resources.GetString("chkSettingsLogSkippedMsgs.HelpString"));
             this.chkSettingsLogSkippedMsgs.Name = "chkSettingsLogSkippedMsgs";
             this.helpProvider1.SetShowHelp(this.chkSettingsLogSkippedMsgs, ((bool)(resources.GetObject("chkSettingsLogSkippedMsgs.ShowHelp"))));
@@ -514,7 +514,7 @@ namespace JallaNo
             // chkSettingsDeleteMsgs
             // 
             resources.ApplyResources(this.chkSettingsDeleteMsgs, "chkSettingsDeleteMsgs");
-            this.chkSettingsDeleteMsgs.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "DeleteMessages", true));
+            this.chkSettingsDeleteMsgs.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "DeleteMessages", true));
             this.helpProvider1.SetHelpString(this.chkSettingsDeleteMsgs, resources.GetString("chkSettingsDeleteMsgs.HelpString"));
             this.chkSettingsDeleteMsgs.Name = "chkSettingsDeleteMsgs";
             this.helpProvider1.SetShowHelp(this.chkSettingsDeleteMsgs, ((bool)(resources.GetObject("chkSettingsDeleteMsgs.ShowHelp"))));
@@ -551,7 +551,7 @@ namespace JallaNo
             // chkSettingsMatchWholeWord
             // 
             resources.ApplyResources(this.chkSettingsMatchWholeWord, "chkSettingsMatchWholeWord");
-            this.chkSettingsMatchWholeWord.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "MatchWholeWord", true));
+            this.chkSettingsMatchWholeWord.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "MatchWholeWord", true));
             this.helpProvider1.SetHelpString(this.chkSettingsMatchWholeWord, resources.GetString("chkSettingsMatchWholeWord.HelpString"));
             this.chkSettingsMatchWholeWord.Name = "chkSettingsMatchWholeWord";
             this.helpProvider1.SetShowHelp(this.chkSettingsMatchWholeWord, ((bool)(resources.GetObject("chkSettingsMatchWholeWord.ShowHelp"))));
@@ -561,7 +561,7 @@ namespace JallaNo
             // chkSettingsCaseSensitive
             // 
             resources.ApplyResources(this.chkSettingsCaseSensitive, "chkSettingsCaseSensitive");
-            this.chkSettingsCaseSensitive.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "UseCaseSensitiveSearch", true));
+            this.chkSettingsCaseSensitive.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "UseCaseSensitiveSearch", true));
             this.helpProvider1.SetHelpString(this.chkSettingsCaseSensitive, resources.GetString("chkSettingsCaseSensitive.HelpString"));
             this.chkSettingsCaseSensitive.Name = "chkSettingsCaseSensitive";
             this.helpProvider1.SetShowHelp(this.chkSettingsCaseSensitive, ((bool)(resources.GetObject("chkSettingsCaseSensitive.ShowHelp"))));
@@ -571,7 +571,7 @@ namespace JallaNo
             // chkSettingsStemming
             // 
             resources.ApplyResources(this.chkSettingsStemming, "chkSettingsStemming");
-            this.chkSettingsStemming.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "UseStemming", true));
+            this.chkSettingsStemming.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "UseStemming", true));
             this.helpProvider1.SetHelpString(this.chkSettingsStemming, resources.GetString("chkSettingsStemming.HelpString"));
             this.chkSettingsStemming.Name = "chkSettingsStemming";
             this.helpProvider1.SetShowHelp(this.chkSettingsStemming, ((bool)(resources.GetObject("chkSettingsStemming.ShowHelp"))));
@@ -582,7 +582,7 @@ namespace JallaNo
             // chkSettingsAdvancedSearch
             // 
             resources.ApplyResources(this.chkSettingsAdvancedSearch, "chkSettingsAdvancedSearch");
-            this.chkSettingsAdvancedSearch.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "UseAdvancedSearch", true));
+            this.chkSettingsAdvancedSearch.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "UseAdvancedSearch", true));
             this.helpProvider1.SetHelpString(this.chkSettingsAdvancedSearch, resources.GetString("chkSettingsAdvancedSearch.HelpString"));
             this.chkSettingsAdvancedSearch.Name = "chkSettingsAdvancedSearch";
             this.helpProvider1.SetShowHelp(this.chkSettingsAdvancedSearch, ((bool)(resources.GetObject("chkSettingsAdvancedSearch.ShowHelp"))));
@@ -729,7 +729,7 @@ namespace JallaNo
             // chkRemoveTags
             // 
             resources.ApplyResources(this.chkRemoveTags, "chkRemoveTags");
-            this.chkRemoveTags.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "RemoveProcessedTags", true));
+            this.chkRemoveTags.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "RemoveProcessedTags", true));
             this.helpProvider1.SetHelpString(this.chkRemoveTags, resources.GetString("chkRemoveTags.HelpString"));
             this.chkRemoveTags.Name = "chkRemoveTags";
             this.helpProvider1.SetShowHelp(this.chkRemoveTags, ((bool)(resources.GetObject("chkRemoveTags.ShowHelp"))));
@@ -1058,7 +1058,7 @@ namespace JallaNo
             // chkSmtpSSL
             // 
             resources.ApplyResources(this.chkSmtpSSL, "chkSmtpSSL");
-            this.chkSmtpSSL.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.smtpBindingSource, "UseSSL", true));
+            this.chkSmtpSSL.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.smtpBindingSource, "UseSSL", true));
             this.helpProvider1.SetHelpString(this.chkSmtpSSL, resources.GetString("chkSmtpSSL.HelpString"));
             this.chkSmtpSSL.Name = "chkSmtpSSL";
             this.helpProvider1.SetShowHelp(this.chkSmtpSSL, ((bool)(resources.GetObject("chkSmtpSSL.ShowHelp"))));
@@ -1152,7 +1152,7 @@ namespace JallaNo
             // checkBox1
             // 
             resources.ApplyResources(this.checkBox1, "checkBox1");
-            this.checkBox1.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.applicationBindingSource, "ProcessSubfolders", true));
+            this.checkBox1.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.applicationBindingSource, "ProcessSubfolders", true));
             this.helpProvider1.SetHelpString(this.checkBox1, resources.GetString("checkBox1.HelpString"));
             this.checkBox1.Name = "checkBox1";
             this.helpProvider1.SetShowHelp(this.checkBox1, ((bool)(resources.GetObject("checkBox1.ShowHelp"))));

@@ -92,6 +92,11 @@ namespace JallaNo
             // switches Apply on.
             dsMain.AcceptChanges();
 
+            HookEdits(this);
+            RowLeaveChecks(dgvTags, dgvTags_RowValidating);
+            RowLeaveChecks(dgvKeywords, dgvKeywords_RowValidating);
+            RowLeaveChecks(dgvAssignments, dgvAssignments_RowValidating);
+
             // Must come after AcceptChanges and after all bindings are set, since both switch
             // Apply on during loading.
             btnApply.Enabled = false;
@@ -100,6 +105,40 @@ namespace JallaNo
 
             chkSettingsAdvancedSearch.Checked = manager.ApplicationSettings.UseAdvancedSearch; 
         }       
+
+        /// <summary>
+        /// Mono's BindingSource raises no CurrentItemChanged when a binding writes into its item,
+        /// so an edit in any bound box or check box switches Apply on by itself.
+        /// </summary>
+        void HookEdits(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c.DataBindings.Count > 0)
+                {
+                    c.TextChanged += EnableApplyButton;
+                    if (c is CheckBox)
+                        ((CheckBox)c).CheckedChanged += EnableApplyButton;
+                }
+                HookEdits(c);
+            }
+        }
+
+        /// <summary>
+        /// Mono's DataGridView never raises RowValidating, so there its RowLeave runs the same row
+        /// checks: they mark the cells but cannot keep the user on the row.
+        /// </summary>
+        static void RowLeaveChecks(DataGridView grid, DataGridViewCellCancelEventHandler check)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                grid.RowLeave += (s, e) =>
+                {
+                    // Rows with no bound values, such as the grid's new row, are left alone.
+                    DataGridViewRow row = e.RowIndex < grid.Rows.Count ? grid.Rows[e.RowIndex] : null;
+                    if (row != null && row.Cells[0].Value != null && row.Cells[1].Value != null)
+                        check(grid, new DataGridViewCellCancelEventArgs(e.ColumnIndex, e.RowIndex));
+                };
+        }
 
         /// <summary>
         /// Any row added, edited or deleted in the four tables switches Apply on.

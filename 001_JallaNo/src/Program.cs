@@ -1,0 +1,19 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace JallaNo
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main(string[] args)
+        {
+            // The INI named on the command line, else the one the last save stored, while it exists.
+            string iniFileName = args.Length > 0 ? args[0] : Properties.Settings.Default.IniFileName;
+            if (args.Length == 0 && !File.Exists(iniFileName))
+                iniFileName = null;
+            Application.Run(iniFileName != null ? new EmailManagerConfUI(iniFileName) : new EmailManagerConfUI());
+        }
+    }
+}
