@@ -1,6 +1,6 @@
 // Stand-in for the document vault server's object model (FenveTor.IxvoRa.Interop.AMOm), which
 // cannot be had here. A vault is a folder <root>/<server>/<vault> holding definitions.txt and the
-// documents; README.md beside the project describes the folder and file formats.
+// documents; the top-level README.md describes the folder and file formats.
 namespace FenveTor.IxvoRa.Interop.AMOm
 {
     using System;

@@ -1,6 +1,6 @@
 // Stand-in for the document vault server's object model (FenveTor.IxvoRa.Interop.AMOm), which
-// cannot be had here. A document is its file plus <file>.amdoc, readable text; README.md beside
-// the project describes the format.
+// cannot be had here. A document is its file plus <file>.amdoc, readable text; the top-level
+// README.md describes the format.
 namespace FenveTor.IxvoRa.Interop.AMOm
 {
     using System;

@@ -1,5 +1,5 @@
 // Stand-in for the document vault server's object model (FenveTor.IxvoRa.Interop.AMOm), which
-// cannot be had here: see README.md beside the project.
+// cannot be had here: see the top-level README.md.
 namespace FenveTor.IxvoRa.Interop.AMOm
 {
     /// <summary>

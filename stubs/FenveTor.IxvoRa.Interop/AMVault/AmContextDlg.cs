@@ -1,5 +1,5 @@
 // Stand-in declaration of the vault client's COM dialog for choosing a work area. Mono has no COM
-// activation, so nothing implements it here: see README.md beside the project.
+// activation, so nothing implements it here: see the top-level README.md.
 namespace FenveTor.IxvoRa.Interop.AMVault
 {
     public interface AmContextDlg

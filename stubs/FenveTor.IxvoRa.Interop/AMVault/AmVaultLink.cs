@@ -1,5 +1,5 @@
 // Stand-in declaration of the vault client's COM link to a vault, as its dialogs hand it over.
-// Mono has no COM activation, so nothing implements it here: see README.md beside the project.
+// Mono has no COM activation, so nothing implements it here: see the top-level README.md.
 namespace FenveTor.IxvoRa.Interop.AMVault
 {
     public interface AmVaultLink
