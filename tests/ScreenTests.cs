@@ -256,8 +256,7 @@ namespace LanvaNo.Tests
 		[Fact]
 		public void NewRowsAreNumberedAfterTheHighestNumber()
 		{
-			Stored["IniFileName"] = Path.Combine(dir, "gone.ini"); // a new configuration, as no file is there
-			Run(new string[0], f =>
+			Run(new[] { Path.Combine(dir, "gone.ini") }, f => // a new configuration, as no file is there
 			{
 				Get<Button>(f, "btnTagsAddNew").PerformClick();
 				Get<Button>(f, "btnTagsAddNew").PerformClick();

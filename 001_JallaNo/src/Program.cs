@@ -9,9 +9,9 @@ namespace JallaNo
         [STAThread]
         static void Main(string[] args)
         {
-            // The INI named on the command line, else the one the last save stored, while it exists.
+            // The INI named on the command line, else the one the last save stored; a new one where that file does not exist.
             string iniFileName = args.Length > 0 ? args[0] : Properties.Settings.Default.IniFileName;
-            if (args.Length == 0 && !File.Exists(iniFileName))
+            if (!File.Exists(iniFileName))
                 iniFileName = null;
             Application.Run(iniFileName != null ? new EmailManagerConfUI(iniFileName) : new EmailManagerConfUI());
         }
