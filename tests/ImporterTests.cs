@@ -407,9 +407,9 @@ namespace LanvaNo.Tests
 		{
 			Case m = New("job7move");
 			fx.Append(m.Account, "INBOX", Msg("Keep me", "x"), Msg("Take me", "y"));
-			Run(m, "[Mail]\nMoveToFolder=Archive\n[Filters]\nRequiredInSubject=Take\n");
+			Run(m, "[Mail]\nMoveToFolder=Done\\2009\n[Filters]\nRequiredInSubject=Take\n");
 			Assert.Equal(new[] { "Keep me" }, fx.Subjects(m.Account, "INBOX"));
-			Assert.Equal(new[] { "Take me" }, fx.Subjects(m.Account, "Archive"));
+			Assert.Equal(new[] { "Take me" }, fx.Subjects(m.Account, "Done.2009")); // nested: the test Dovecot's separator is '.'
 
 			Case d = New("job7del");
 			fx.Append(d.Account, "INBOX", Msg("Keep me", "x"), Msg("Take me", "y"));

@@ -89,22 +89,27 @@ namespace LumiSoft.Net.IMAP.Client
         {
             m_selected = Run(() =>
             {
-                IMailFolder mailFolder = m_client.GetFolder(folder);
+                IMailFolder mailFolder = m_client.GetFolder(ServerPath(folder));
                 mailFolder.Open(FolderAccess.ReadWrite);
                 return mailFolder;
             });
         }
 
-        /// <summary>Creates a folder given by its full name, with the server's separator.</summary>
+        /// <summary>
+        /// Creates a folder given by its full name, with the server's separator, '\' or '/', and the
+        /// missing folders above it.
+        /// </summary>
         public void CreateFolder(string folderName)
         {
             Run(() =>
             {
-                int last = folderName.LastIndexOf(m_client.PersonalNamespaces[0].DirectorySeparator);
-                IMailFolder parent = last < 0
-                    ? m_client.GetFolder(m_client.PersonalNamespaces[0])
-                    : m_client.GetFolder(folderName.Substring(0, last));
-                return parent.Create(folderName.Substring(last + 1), true);
+                IMailFolder folder = m_client.GetFolder(m_client.PersonalNamespaces[0]);
+                foreach (string name in ServerPath(folderName).Split(m_client.PersonalNamespaces[0].DirectorySeparator))
+                {
+                    try { folder = folder.GetSubfolder(name); }
+                    catch (FolderNotFoundException) { folder = folder.Create(name, true); }
+                }
+                return folder;
             });
         }
 
@@ -143,7 +148,7 @@ namespace LumiSoft.Net.IMAP.Client
         {
             Run(() =>
             {
-                IMailFolder destination = m_client.GetFolder(folder);
+                IMailFolder destination = m_client.GetFolder(ServerPath(folder));
                 ForEachRange(sequenceSet, uidMove,
                     uids => m_selected.MoveTo(uids, destination),
                     indexes => m_selected.MoveTo(indexes, destination));
@@ -176,6 +181,13 @@ namespace LumiSoft.Net.IMAP.Client
                 m_client.Disconnect(true);
             }
             m_client.Dispose();
+        }
+
+        // The importer writes folder names with '\' or '/': both stand for the server's separator.
+        private string ServerPath(string folder)
+        {
+            char separator = m_client.PersonalNamespaces[0].DirectorySeparator;
+            return folder.Replace('\\', separator).Replace('/', separator);
         }
 
         // One call per range of the set: by UIDs, or by the 0-based indexes of sequence numbers.
