@@ -45,6 +45,7 @@ namespace LanvaNo.Tests
 			Assert.Equal("MailAttachment", m.VaultSettings.MailAttachmentDocRefName);
 			Assert.Equal("Archive", m.MailBoxSettings.AccountName);
 			Assert.Equal(143, m.MailBoxSettings.Port);
+			Assert.Equal("INBOX", m.MailBoxSettings.FolderName);
 			Assert.False(m.MailBoxSettings.UseSSL);
 			Assert.Equal("Done", m.MailBoxSettings.MoveToFolder);
 			Assert.Equal(25, m.SmtpSettings.Port);

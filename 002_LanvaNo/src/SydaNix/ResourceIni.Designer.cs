@@ -154,5 +154,14 @@ namespace SydaNix {
                 return ResourceManager.GetString("Settings_TagsColumnName2", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to write parameters to configuration file &quot;{0}&quot;.
+        /// </summary>
+        internal static string Settings_WriteError {
+            get {
+                return ResourceManager.GetString("Settings_WriteError", resourceCulture);
+            }
+        }
     }
 }

@@ -281,7 +281,7 @@ namespace LanvaNo.Settings {
 				serverName = iniFile.GetStringValue("Mail", "Server", "");
 				accountName = iniFile.GetStringValue("Mail", "Account", "");
 				password = iniFile.GetStringValue("Mail", "Password", "");
-				folderName = iniFile.GetStringValue("Mail", "FolderName", "");
+				folderName = iniFile.GetStringValue("Mail", "FolderName", "INBOX");
 				// Leading and trailing slashes, backslashes and spaces are removed, so "\Archive/"
 				// becomes "Archive".
 				moveToFolder = iniFile.GetStringValue("Mail", "MoveToFolder", "").Trim(new char[] { '\\','/',' ' });

@@ -192,7 +192,10 @@ namespace LanvaNo.Settings
 					nvc = section.DescribeSelf();
 					foreach (String key in nvc.Keys)
 					{
-						WritePrivateProfileString(section.sectionName, key, nvc[key], fileName);
+						// 0 means the file could not be written, so the save is reported as failed.
+						if (WritePrivateProfileString(section.sectionName, key, nvc[key], fileName) == 0)
+							throw new LanvaNoSettingsException(
+								String.Format(ResourceIni.Settings_WriteError, fileName));
 					}
 				}
 			}
