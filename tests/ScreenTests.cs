@@ -206,11 +206,13 @@ namespace LanvaNo.Tests
 				f.ValidateChildren(); // as leaving the box does
 				Get<Button>(f, "btnCancel").PerformClick(); // asked, Cancel keeps the screen open
 				Assert.True(f.Visible, "closed on Cancel");
+				Get<Button>(f, "btnCancel").PerformClick(); // asked, Yes, then the Save dialog cancelled: still open
+				Assert.True(f.Visible, "closed with the save cancelled");
 				Get<Button>(f, "btnApply").PerformClick();
 				Assert.False(Get<Button>(f, "btnApply").Enabled);
-			}, Click("Cancel"), SaveAs(ini), Click("OK"));
+			}, Click("Cancel"), Click("Yes"), Click("Cancel"), SaveAs(ini), Click("OK"));
 
-			Assert.Equal(new[] { "Warning", "Save As", "Save" }, seen);
+			Assert.Equal(new[] { "Warning", "Warning", "Save As", "Save As", "Save" }, seen);
 			Assert.Equal("imap2.local", Load(ini).MailBoxSettings.ServerName);
 			Assert.Contains("Keep = 1", File.ReadAllText(ini)); // updated in place
 		}
@@ -241,15 +243,23 @@ namespace LanvaNo.Tests
 				Get<Button>(f, "btnKeywordsAdvanced").PerformClick();
 				Assert.Equal("offer|Sales", Rows(f, "dgvKeywords")[0]);
 				Assert.Equal("quote OR offer|categoryA;categoryB", Rows(f, "dgvKeywords")[1]);
+				DataGridView keywords = Get<DataGridView>(f, "dgvKeywords");
+				keywords.Rows[0].Cells[0].Selected = true;
+				keywords.ContextMenuStrip.Items["toolStripMenuDeleteKeywords"].PerformClick();
+				keywords.Rows[0].Cells[0].Selected = true; // "quote OR offer"; the deleted row stays in the table until saved
+				Get<Button>(f, "btnKeywordsAdvanced").PerformClick();
+				Assert.Equal(new[] { "bid|categoryA;categoryB" }, Rows(f, "dgvKeywords"));
 
 				CheckBox ssl = Get<CheckBox>(f, "chkMBoxSSL");
 				Raise(ssl, "OnClick", EventArgs.Empty);
 				Assert.Equal("993", Get<TextBox>(f, "txtMBoxPort").Text);
 				Raise(ssl, "OnClick", EventArgs.Empty);
 				Assert.Equal("143", Get<TextBox>(f, "txtMBoxPort").Text);
-			}, Click("No"), Click("Yes"), Query("invoice", "\"due date\"", "paid", "unpaid", ""), Query("", "", "quote", "offer", ""), Click("No"));
+			}, Click("No"), Click("Yes"), Query("invoice", "\"due date\"", "paid", "unpaid", ""), Query("", "", "quote", "offer", ""),
+				Click("Yes"), Query("bid", "", "", "", ""), Click("No"));
 
-			Assert.Equal(new[] { "Tag delete", "Tag delete", "Text required in the message subject", "Advanced keywords setup", "Warning" }, seen);
+			Assert.Equal(new[] { "Tag delete", "Tag delete", "Text required in the message subject", "Advanced keywords setup",
+				"Keywords delete", "Advanced keywords setup", "Warning" }, seen);
 			Assert.Equal(Ini, File.ReadAllText(ini)); // closed without saving
 		}
 

@@ -105,31 +105,31 @@ namespace JallaNo
             this.txtResultTerm.ReadOnly = true;
             manager.ApplyResources(this.txtAndTerms, "txtAndTerms");
             this.txtAndTerms.Name = "txtAndTerms";
-            this.txtAndTerms.KeyUp += new KeyEventHandler(this.KeyUpHandler);
+            this.txtAndTerms.TextChanged += new EventHandler(this.TextChangedHandler);
             manager.ApplyResources(this.label1, "label1");
             this.label1.Name = "label1";
             manager.ApplyResources(this.label2, "label2");
             this.label2.Name = "label2";
             manager.ApplyResources(this.txtExactTerms, "txtExactTerms");
             this.txtExactTerms.Name = "txtExactTerms";
-            this.txtExactTerms.KeyUp += new KeyEventHandler(this.KeyUpHandler);
+            this.txtExactTerms.TextChanged += new EventHandler(this.TextChangedHandler);
             manager.ApplyResources(this.label3, "label3");
             this.label3.Name = "label3";
             manager.ApplyResources(this.txtOr1Term, "txtOr1Term");
             this.txtOr1Term.Name = "txtOr1Term";
-            this.txtOr1Term.KeyUp += new KeyEventHandler(this.KeyUpHandler);
+            this.txtOr1Term.TextChanged += new EventHandler(this.TextChangedHandler);
             manager.ApplyResources(this.label4, "label4");
             this.label4.ForeColor = SystemColors.ButtonShadow;
             this.label4.Name = "label4";
             manager.ApplyResources(this.txtOr2Term, "txtOr2Term");
             this.txtOr2Term.Name = "txtOr2Term";
-            this.txtOr2Term.KeyUp += new KeyEventHandler(this.KeyUpHandler);
+            this.txtOr2Term.TextChanged += new EventHandler(this.TextChangedHandler);
             manager.ApplyResources(this.label5, "label5");
             this.label5.ForeColor = SystemColors.ButtonShadow;
             this.label5.Name = "label5";
             manager.ApplyResources(this.txtOr3Term, "txtOr3Term");
             this.txtOr3Term.Name = "txtOr3Term";
-            this.txtOr3Term.KeyUp += new KeyEventHandler(this.KeyUpHandler);
+            this.txtOr3Term.TextChanged += new EventHandler(this.TextChangedHandler);
             manager.ApplyResources(this.label6, "label6");
             this.label6.Name = "label6";
             base.AcceptButton = this.btnOK;
@@ -161,7 +161,7 @@ namespace JallaNo
             base.PerformLayout();
         }
 
-        private void KeyUpHandler(object sender, KeyEventArgs e)
+        private void TextChangedHandler(object sender, EventArgs e)
         {
             this.UpdateResultField();
         }
@@ -190,7 +190,7 @@ namespace JallaNo
                     str2 = str2 + " " + str3;
                 }
             }
-            string[] strArray = new string[] { this.txtOr1Term.Text, this.txtOr2Term.Text, this.txtOr3Term.Text };
+            string[] strArray = new string[] { this.txtOr1Term.Text.Trim(), this.txtOr2Term.Text.Trim(), this.txtOr3Term.Text.Trim() };
             foreach (string str4 in strArray)
             {
                 if (!string.IsNullOrEmpty(str4))

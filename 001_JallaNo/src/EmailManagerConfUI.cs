@@ -150,14 +150,14 @@ namespace JallaNo
                 
         private void vaultBindingSource_BindingComplete(object sender, BindingCompleteEventArgs e)
         {
-            // Clear removes every error shown by errorProvider1, not only the one on this control.
+            // Only this control's error is set or cleared; errors on other controls stay.
             if (e.BindingCompleteState == BindingCompleteState.Exception)
             {
                 errorProvider1.SetError(e.Binding.Control, e.Exception.Message);
             }
             else
             {
-                errorProvider1.Clear();
+                errorProvider1.SetError(e.Binding.Control, "");
             }
         }
 
@@ -202,8 +202,10 @@ namespace JallaNo
                 {
                     case DialogResult.Yes:
                         // A successful save clears Apply and accepts the dataset, so the Close
-                        // inside the OK handler passes this check without asking again.
+                        // inside the OK handler passes this check without asking again. A cancelled
+                        // or failed save leaves the changes pending and keeps the form open.
                         btnOK.PerformClick();
+                        e.Cancel = btnApply.Enabled || dsMain.HasChanges();
                         break;
 
                     case DialogResult.No:
@@ -553,7 +555,7 @@ namespace JallaNo
             }
             else
             {
-                this.errorProvider1.Clear();
+                this.errorProvider1.SetError(txtMBoxPort, "");
             }
         }
 
@@ -759,10 +761,9 @@ namespace JallaNo
                     DataTable dt = dgvTags.DataSource as DataTable;
                     if (dt != null)
                     {
-                        // Rows still holds deleted rows until AcceptChanges, so the grid index is
-                        // mapped to the position among current rows. This matches only while the
-                        // grid shows rows in table order.
-                        dt.Select(null, null, DataViewRowState.CurrentRows)[selectedIndex].Delete();
+                        // The grid row's own item is deleted, so the confirmed row goes whatever
+                        // the grid's sort order and whatever deleted rows the table still holds.
+                        ((DataRowView)dgvTags.Rows[selectedIndex].DataBoundItem).Delete();
                         this.btnApply.Enabled = true;
                     }
                 }
@@ -796,7 +797,7 @@ namespace JallaNo
             if (dgvKeywords.SelectedCells.Count > 0
                 && dgvKeywords.SelectedCells[0].ColumnIndex == 0)
             {
-                keywordsEntry = (string)dgvKeywords.SelectedCells[0].Value;
+                keywordsEntry = Convert.ToString(dgvKeywords.SelectedCells[0].Value);
             }
 
             AdvancedSearch frm = new AdvancedSearch("Advanced keywords setup", keywordsEntry);
@@ -818,11 +819,10 @@ namespace JallaNo
             {
                 try
                 {
-                    // With nothing selected, rowIndex is -1. The grid's empty new row has an index
-                    // past the last table row. Both throw here, and the catch appends a new row
-                    // instead. Example: with three rows and the new row selected, index 3 throws
-                    // and a fourth row is added.
-                    dt.Rows[rowIndex][0] = terms;
+                    // The grid row's own item takes the terms, whatever the sort order and the
+                    // deleted rows. With nothing selected, rowIndex is -1; the grid's empty new
+                    // row has no item. Both throw here, and the catch appends a new row instead.
+                    ((DataRowView)dgvKeywords.Rows[rowIndex].DataBoundItem)[0] = terms;
                 }
                 catch
                 {
@@ -904,8 +904,8 @@ namespace JallaNo
                     DataTable dt = dgvKeywords.DataSource as DataTable;
                     if (dt != null)
                     {
-                        // Same mapping from grid index to current rows as for tags.
-                        dt.Select(null, null, DataViewRowState.CurrentRows)[selectedIndex].Delete();
+                        // The grid row's own item is deleted, as for tags.
+                        ((DataRowView)dgvKeywords.Rows[selectedIndex].DataBoundItem).Delete();
                         this.btnApply.Enabled = true;
                     }
                 }
@@ -1038,8 +1038,8 @@ namespace JallaNo
                     DataTable dt = dgvAssignments.DataSource as DataTable;
                     if (dt != null)
                     {
-                        // Same mapping from grid index to current rows as for tags.
-                        dt.Select(null, null, DataViewRowState.CurrentRows)[selectedIndex].Delete();
+                        // The grid row's own item is deleted, as for tags.
+                        ((DataRowView)dgvAssignments.Rows[selectedIndex].DataBoundItem).Delete();
                         this.btnApply.Enabled = true;
                     }
                 }
