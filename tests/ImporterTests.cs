@@ -318,6 +318,17 @@ namespace LanvaNo.Tests
 			Assert.Equal(new[] { "Mail/Rich.txt" }, Docs(t));
 			Assert.Contains("%Project=Apollo%", File.ReadAllText(Path.Combine(t.Vault, "Mail", "Rich.txt")));
 			Assert.Contains("Property.Project=Apollo", Record(t, "Mail/Rich.txt"));
+
+			// an inline image followed by a plain attachment: the HTML still points at the stored image
+			Case h = New("job6html");
+			BodyBuilder b = new BodyBuilder { HtmlBody = "<p><img src=\"cid:logo.png@1\"></p>" };
+			b.LinkedResources.Add("logo.png", Encoding.ASCII.GetBytes("PNG"), new ContentType("image", "png")).ContentId = "logo.png@1";
+			b.Attachments.Add("notes.pdf", Encoding.ASCII.GetBytes("notes"), new ContentType("application", "pdf"));
+			MimeMessage inline = Msg("Inline", "");
+			inline.Body = b.ToMessageBody();
+			fx.Append(h.Account, "INBOX", inline);
+			Run(h, "[Settings]\nEmailStorageFormat=Html\n");
+			Assert.Contains("src=\"logo.png\"", File.ReadAllText(Path.Combine(h.Vault, "Mail", "Inline.htm")));
 		}
 
 		[Fact]
@@ -488,6 +499,15 @@ namespace LanvaNo.Tests
 			o.Registry = c.Registry;
 			Run(o);
 			Assert.Contains(string.Format(fx.Text("Program_SetUICultureMsg"), "fr"), o.Log);
+
+			// an active product without its own key keeps the system culture, and the run goes on
+			Case g = New("job9gone");
+			key = Path.Combine(g.Registry, "LocalMachine", "software", "teldavio");
+			Directory.CreateDirectory(key);
+			File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"Active Product\" type=\"string\">Gone</value>\n</values>");
+			Run(g);
+			Assert.Contains(fx.Text("Program_ICnotInstalledWarn"), g.Log);
+			Assert.Contains(fx.Text("Program_ProgramCompleteMsg"), g.Log);
 		}
 	}
 }

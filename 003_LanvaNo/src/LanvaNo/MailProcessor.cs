@@ -331,11 +331,10 @@ namespace LanvaNo
                     }
 
                     // ';' goes between entries and none after the last: three valid addresses give
-                    // "a;b;c".
-                    if (i == arrAddresses.Length - 1)
-                        sb.Append(addr);
-                    else
-                        sb.Append(addr + ";");
+                    // "a;b;c", also when a left-out address follows them.
+                    if (sb.Length > 0)
+                        sb.Append(";");
+                    sb.Append(addr);
                 }
             }
 
@@ -481,8 +480,8 @@ namespace LanvaNo
                 fetchedMessages = m_imap.FetchMessages(
                     sequenceSet,
                     IMAP_FetchItem_Flags.UID | IMAP_FetchItem_Flags.MessageFlags,   // item flags
-                    false,                      // fetch by index, not UID
-                    false                       // call will block until ready
+                    false,                      // do not set the \Seen flag
+                    false                       // fetch by index, not UID
                 );
 
                 log.InfoFormat("   " + Resource.MailProcessor_NumOfHeadersMsg, fetchedMessages.Length);
@@ -515,8 +514,8 @@ namespace LanvaNo
                             headerInfoSet,                                          // sequence set
                             IMAP_FetchItem_Flags.UID | IMAP_FetchItem_Flags.Size |
                             IMAP_FetchItem_Flags.Header | IMAP_FetchItem_Flags.Envelope,   // informacion to get
-                            false,                                                  // UID
-                            true                                                    // call will block until ready
+                            false,                                                  // do not set the \Seen flag
+                            true                                                    // fetch by UID
                         );
 
                         if (arrFetchedHeaders.Length > 0)
@@ -1338,12 +1337,12 @@ namespace LanvaNo
                 // Remove any JavaScript
                 result = Regex.Replace(result, @"<( )*script([^>])*>", "<script>", RegexOptions.IgnoreCase);
                 result = Regex.Replace(result, @"(<( )*(/)( )*script( )*>)", "</script>", RegexOptions.IgnoreCase);
-                result = Regex.Replace(result, @"(<script>).*(</script>)", string.Empty, RegexOptions.IgnoreCase);
+                result = Regex.Replace(result, @"(<script>).*?(</script>)", string.Empty, RegexOptions.IgnoreCase);
 
                 // Remove any CSS
                 result = Regex.Replace(result, @"<( )*style([^>])*>", "<style>", RegexOptions.IgnoreCase);
                 result = Regex.Replace(result, @"(<( )*(/)( )*style( )*>)", "</style>", RegexOptions.IgnoreCase);
-                result = Regex.Replace(result, @"(<style>).*(</style>)", string.Empty, RegexOptions.IgnoreCase);
+                result = Regex.Replace(result, @"(<style>).*?(</style>)", string.Empty, RegexOptions.IgnoreCase);
 
                 // insert tabs in spaces of <td> tags
                 result = Regex.Replace(result, @"<( )*td([^>])*>", "\t", RegexOptions.IgnoreCase);
@@ -1479,7 +1478,7 @@ namespace LanvaNo
                 // character follows, so "cid:img1" is left alone inside "cid:img10". Example:
                 // src="cid:logo.png@1" becomes src="logo.png" for the entry [logo.png@1,
                 // logo.png].
-                replacementString = string.Format("cid:\b*{0}(?=\\W)", oldInlineResource);
+                replacementString = string.Format("cid:\b*{0}(?=\\W)", Regex.Escape(oldInlineResource));
 
                 result = Regex.Replace(result, replacementString, newInlineResource, RegexOptions.CultureInvariant | RegexOptions.IgnoreCase);
             }
@@ -1651,6 +1650,7 @@ namespace LanvaNo
                     CheckCloseAttempts();
 
                     bool skip = false;
+                    bool isEmbeddedPart = false;
                     if (attm.Data != null && attm.Data.Length > 0)
                     {
                         // && binds tighter than ||. A part qualifies if it is neither text/plain
@@ -1663,8 +1663,9 @@ namespace LanvaNo
                             (attm.ContentType_Name != null && attm.ContentDisposition_FileName != null))
                         {
                             //Calculate the name for the attachment and check at the same time if it is an
-                            //embedded message or not
-                            currentAttachmentName = GenerateAttachmentFileName(attm, ref docNamesList, ref isEmbedded, storageFormat, ref skip);
+                            //embedded message or not; one embedded part is enough for the cid rewrite
+                            currentAttachmentName = GenerateAttachmentFileName(attm, ref docNamesList, ref isEmbeddedPart, storageFormat, ref skip);
+                            isEmbedded |= isEmbeddedPart;
 
                             if (MatchesIgnoreFilter(currentAttachmentName))
                             {
@@ -2829,8 +2830,8 @@ namespace LanvaNo
                 idMensaje,                          // object containing all texts retrieved from the IMAP message
                 IMAP_FetchItem_Flags.UID | IMAP_FetchItem_Flags.InternalDate |
                 IMAP_FetchItem_Flags.Message,       // item flags
-                false,                              // fetch by index, not UID
-                true                                // call will block until ready
+                false,                              // do not set the \Seen flag
+                true                                // fetch by UID
             );
 
             if (imapFetchMessage.Length == 0)

@@ -164,7 +164,12 @@ namespace LanvaNo
               log.Warn(Resource.Program_ICnotInstalledWarn);
               return;
             }
-            RegistryKey regKey = preKey.OpenSubKey(curProduct.ToString()).OpenSubKey("CurrentVersion");
+            RegistryKey regKey = preKey.OpenSubKey(curProduct.ToString())?.OpenSubKey("CurrentVersion");
+            if (regKey == null)
+            {
+              log.Warn(Resource.Program_ICnotInstalledWarn);
+              return;
+            }
             
             string regSetting = (string)regKey.GetValue("Language");
             if (regSetting != null)

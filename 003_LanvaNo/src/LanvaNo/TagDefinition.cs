@@ -28,21 +28,27 @@ namespace LanvaNo
         }
 
         /// <summary>
-        /// Finds the first "start+TagName" occurrence, ignoring case, and captures the text between
-        /// the equals and end delimiters. With "%", "=", "%" and "%Client=Acme%" the value is
-        /// "Acme". If no equals delimiter follows the tag, the value starts right after the tag
-        /// name. Value is left unchanged when the method returns false.
+        /// Finds the first "start+TagName" occurrence of this tag, ignoring case, and captures the
+        /// text between the equals and end delimiters. With "%", "=", "%" and "%Client=Acme%" the
+        /// value is "Acme". If the tag ends before any equals delimiter, the value starts right
+        /// after the tag name, so "%Client%" gives "". An occurrence of a longer tag name, such as
+        /// "%ClientName=", is passed over. Value is left unchanged when the method returns false.
         /// </summary>
         public bool UsedIn(string text, string strStartDelimiter, string strEqualDelimiter, string strEndDelimiter)
         {
             int startIndex = text.IndexOf(strStartDelimiter + TagName, StringComparison.CurrentCultureIgnoreCase);
             if (startIndex < 0)
                 return false;
+            int nameIndex = startIndex + strStartDelimiter.Length;
             int eqIndex = text.IndexOf(strEqualDelimiter, startIndex, StringComparison.CurrentCultureIgnoreCase);
-            if (eqIndex < 0)
-                eqIndex = startIndex + strStartDelimiter.Length + TagName.Length;
-            else if (string.Compare(text.Substring(startIndex + strStartDelimiter.Length, eqIndex - startIndex - strStartDelimiter.Length).Trim(), TagName, StringComparison.CurrentCultureIgnoreCase) != 0)
-                return false;
+            // A bare tag ends before any equals delimiter, so a later tag's one is not taken for its own.
+            int bareEndIndex = text.IndexOf(strEndDelimiter, nameIndex, StringComparison.CurrentCultureIgnoreCase);
+            bool bare = eqIndex < 0 || (bareEndIndex >= 0 && bareEndIndex < eqIndex);
+            int nameEndIndex = !bare ? eqIndex : bareEndIndex >= 0 ? bareEndIndex : nameIndex + TagName.Length;
+            if (string.Compare(text.Substring(nameIndex, nameEndIndex - nameIndex).Trim(), TagName, StringComparison.CurrentCultureIgnoreCase) != 0)
+                return UsedIn(text.Substring(startIndex + 1), strStartDelimiter, strEqualDelimiter, strEndDelimiter);
+            if (bare)
+                eqIndex = nameEndIndex - strEqualDelimiter.Length;
             int endDelimIndex = text.IndexOf(strEndDelimiter, eqIndex, StringComparison.CurrentCultureIgnoreCase);
             // An end delimiter at index 0 counts as absent, and the rest of the text becomes the
             // value.

@@ -561,7 +561,7 @@ namespace LanvaNo
                 if (c == '*')
                     sb.Append(".*");
                 else if (c == '?')
-                    sb.Append(".?");
+                    sb.Append(".");
                 else if ("+()^$.{}[]|\\".IndexOf(c) != -1)
                     sb.Append('\\').Append(c); //prefix all metacharacters with backslash
                 else
