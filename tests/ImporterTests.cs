@@ -454,7 +454,7 @@ namespace LanvaNo.Tests
 		{
 			Case c = New("job9stop");
 			Random r = new Random(1);
-			MimeMessage[] many = Enumerable.Range(1, 40).Select(i =>
+			MimeMessage[] many = Enumerable.Range(1, 200).Select(i =>
 			{
 				byte[] data = new byte[40000];
 				r.NextBytes(data);
@@ -478,7 +478,7 @@ namespace LanvaNo.Tests
 			Assert.Contains(fx.Text("Program_Summary"), c.Log);
 			Assert.Contains(fx.Text("Program_ProgramCompleteMsg"), c.Log);
 			int stored = Docs(c).Count(d => d.EndsWith(".eml"));
-			Assert.InRange(stored, 1, 39);
+			Assert.InRange(stored, 1, 199);
 			// each stored message is whole: its attachment is there too
 			Assert.Equal(stored, Docs(c).Count(d => d.EndsWith(".bin")));
 		}
