@@ -131,7 +131,7 @@ namespace LanvaNo.Tests
 			return c;
 		}
 
-		/// <summary>Raises OnClick, OnKeyUp... as the user's click or key would.</summary>
+		/// <summary>Raises OnClick... as the user's click would.</summary>
 		private static void Raise(Control c, string on, EventArgs e)
 		{
 			typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
@@ -147,7 +147,6 @@ namespace LanvaNo.Tests
 				Get<TextBox>(f, "txtOr1Term").Text = or1;
 				Get<TextBox>(f, "txtOr2Term").Text = or2;
 				Get<TextBox>(f, "txtOr3Term").Text = or3;
-				Raise(Get<TextBox>(f, "txtOr3Term"), "OnKeyUp", new KeyEventArgs(Keys.A));
 				Click("OK")(f);
 			};
 		}
