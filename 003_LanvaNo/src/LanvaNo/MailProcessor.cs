@@ -841,7 +841,7 @@ namespace LanvaNo
             ref bool isEmbeddedEntity,
             ref bool multipleRef)
         {
-            string rawName = "Unnamed attachment";
+            string validName = "Unnamed attachment";
             // Without a Content-ID, disposition filename or content-type name, the part is named
             // by a new GUID.
             string fileName = Guid.NewGuid().ToString();
@@ -870,7 +870,7 @@ namespace LanvaNo
             // "logo.png@1". This referenced form, not the cleaned file name, is what the cid
             // rewrite in GetBodyHtml searches for.
             fileName = fileName.Split(new char[] { '<', '>' }, StringSplitOptions.RemoveEmptyEntries)[0];
-            rawName = GetValidName(fileName, attachment.ContentTypeString, isEmbeddedEntity);
+            validName = GetValidName(fileName, attachment.ContentTypeString, isEmbeddedEntity);
 
             //the process of getting mapping names to saved files
             if (attachment.Data != null && attachment.Data.Length > 0)
@@ -884,7 +884,7 @@ namespace LanvaNo
                 if (!list.ContainsKey(hashKey))
                 {
                     fileNames.Add(fileName);
-                    fileNames.Add(rawName);
+                    fileNames.Add(validName);
                 }
                 else
                 {//otherwise insert it by a new guid and store the reference to the actual file saved
@@ -897,7 +897,7 @@ namespace LanvaNo
                 list.Add(hashKey, fileNames);
             }
 
-            return rawName;
+            return validName;
         }
 
         /// <summary>
@@ -1117,19 +1117,19 @@ namespace LanvaNo
                     if (mustSkip)
                     {
                         // do not report errors on headers
-                        MessageInfo senderrmsg = new MessageInfo();
+                        MessageInfo messageInfo = new MessageInfo();
 
-                        senderrmsg.ID = mh.MessageID;
-                        senderrmsg.Status = ImportStatus.Skipped;
-                        senderrmsg.StatusMessage = reason;
-                        senderrmsg.From = mh.OriginalFrom;
-                        senderrmsg.To = mh.OriginalTo;
-                        senderrmsg.Subject = mh.Subject;
-                        senderrmsg.DateSent = mh.DateSent;
-                        senderrmsg.DateReceived = mh.DateReceived;
-                        senderrmsg.DateProcessed = DateTime.Now;
+                        messageInfo.ID = mh.MessageID;
+                        messageInfo.Status = ImportStatus.Skipped;
+                        messageInfo.StatusMessage = reason;
+                        messageInfo.From = mh.OriginalFrom;
+                        messageInfo.To = mh.OriginalTo;
+                        messageInfo.Subject = mh.Subject;
+                        messageInfo.DateSent = mh.DateSent;
+                        messageInfo.DateReceived = mh.DateReceived;
+                        messageInfo.DateProcessed = DateTime.Now;
 
-                        _statusReport.Messages.Add(senderrmsg);
+                        _statusReport.Messages.Add(messageInfo);
 
                         skipMsgCounter++;
 
@@ -1175,19 +1175,19 @@ namespace LanvaNo
                             if (mustSkip)
                             {
                                 //do not report errors on header
-                                MessageInfo senderrmsg = new MessageInfo();
+                                MessageInfo messageInfo = new MessageInfo();
 
-                                senderrmsg.ID = mh.MessageID;
-                                senderrmsg.Status = ImportStatus.Skipped;
-                                senderrmsg.StatusMessage = reason;
-                                senderrmsg.From = mh.OriginalFrom;
-                                senderrmsg.To = mh.OriginalTo;
-                                senderrmsg.Subject = mh.Subject;
-                                senderrmsg.DateSent = mh.DateSent;
-                                senderrmsg.DateReceived = mh.DateReceived;
-                                senderrmsg.DateProcessed = DateTime.Now;
+                                messageInfo.ID = mh.MessageID;
+                                messageInfo.Status = ImportStatus.Skipped;
+                                messageInfo.StatusMessage = reason;
+                                messageInfo.From = mh.OriginalFrom;
+                                messageInfo.To = mh.OriginalTo;
+                                messageInfo.Subject = mh.Subject;
+                                messageInfo.DateSent = mh.DateSent;
+                                messageInfo.DateReceived = mh.DateReceived;
+                                messageInfo.DateProcessed = DateTime.Now;
 
-                                _statusReport.Messages.Add(senderrmsg);
+                                _statusReport.Messages.Add(messageInfo);
 
                                 skipMsgCounter++;
 
@@ -1518,7 +1518,7 @@ namespace LanvaNo
         {
             object dateReceived;
             bool success = false;
-            bool mediaType = false;
+            bool isEmbeddedMessage = false;
             bool isEmbedded = false;
 
             string warnLog = "";
@@ -1530,7 +1530,7 @@ namespace LanvaNo
             Dictionary<string, List<string>> docNamesList = new Dictionary<string, List<string>>();
 
             //Helper class for reporting the import status
-            MessageInfo senderrmsg = new MessageInfo();
+            MessageInfo messageInfo = new MessageInfo();
 
             // Called before the try, so a stop request leaves no report entry and skips the ReOpen
             // in the finally block.
@@ -1538,19 +1538,19 @@ namespace LanvaNo
 
             try
             {
-                senderrmsg = new MessageInfo(); // helper class for reporting the import status
+                messageInfo = new MessageInfo(); // helper class for reporting the import status
 
-                senderrmsg.ID = mh.MessageID;
-                senderrmsg.From = mh.OriginalFrom;
-                senderrmsg.To = mh.OriginalTo;
-                senderrmsg.Subject = mh.Subject;
-                senderrmsg.DateReceived = mh.DateReceived;
-                senderrmsg.DateSent = mh.DateSent;
+                messageInfo.ID = mh.MessageID;
+                messageInfo.From = mh.OriginalFrom;
+                messageInfo.To = mh.OriginalTo;
+                messageInfo.Subject = mh.Subject;
+                messageInfo.DateReceived = mh.DateReceived;
+                messageInfo.DateSent = mh.DateSent;
 
                 Dictionary<string, object> props = new Dictionary<string, object>();
 
                 //Determines the file type of the message: EML, HTML or TXT
-                EmailStorageFormat storageFormat = DetermineStorageFormat(mess, ref mediaType);
+                EmailStorageFormat storageFormat = DetermineStorageFormat(mess, ref isEmbeddedMessage);
 
                 string[] arrTargetFolders = new string[] { manager.VaultSettings.DefaultTargetFolder };
 
@@ -1564,7 +1564,7 @@ namespace LanvaNo
                 if (dateReceived != null)
                 {
                     mh.DateReceived = (DateTime)dateReceived;
-                    senderrmsg.DateReceived = mh.DateReceived;
+                    messageInfo.DateReceived = mh.DateReceived;
                 }
 
                 // Add message properties to AMM
@@ -1670,7 +1670,7 @@ namespace LanvaNo
                             if (MatchesIgnoreFilter(currentAttachmentName))
                             {
                                 log.InfoFormat("   " + Resource.MailProcessor_AttachFilteredOut, Path.GetFileName(currentAttachmentName));
-                                senderrmsg.StatusMessage = string.Format(Resource.MailProcessor_AttachFilteredOut, Path.GetFileName(currentAttachmentName));
+                                messageInfo.StatusMessage = string.Format(Resource.MailProcessor_AttachFilteredOut, Path.GetFileName(currentAttachmentName));
                             }
                             else
                             {
@@ -1681,7 +1681,7 @@ namespace LanvaNo
                                 if (skip)
                                 {
                                     log.DebugFormat("      " + Resource.MailProcessor_SaveAttachmentSkippedMsg, currentAttachmentName);
-                                    senderrmsg.StatusMessage = string.Format(Resource.MailProcessor_SaveAttachmentSkippedMsg + " {0}", currentAttachmentName);
+                                    messageInfo.StatusMessage = string.Format(Resource.MailProcessor_SaveAttachmentSkippedMsg + " {0}", currentAttachmentName);
                                 }
                                 else
                                 {
@@ -1758,7 +1758,7 @@ namespace LanvaNo
                 // and after its file was written.
                 SetInAmmPropertyBag(props, manager.MailMessageSettings.Crc32, hashcodeMessage);
                 // References are passed in the style of AMDocRef (<docId>AMDocRef)
-                foreach (string weUseArray in arrTargetFolders)
+                foreach (string targetFolder in arrTargetFolders)
                 {
                     CheckCloseAttempts();
                     StoreMainMessageInTheVault(
@@ -1767,16 +1767,16 @@ namespace LanvaNo
                         props,
                         listOfAttachments,
                         docTypeNameMessage,
-                        weUseArray,
+                        targetFolder,
                         storageFormat);
                 }
                 success = true;
-                senderrmsg.Status = ImportStatus.Succeeded;
+                messageInfo.Status = ImportStatus.Succeeded;
             }
             catch (Exception ex)
             {
-                senderrmsg.Status = ImportStatus.Failed;
-                senderrmsg.StatusMessage = ex.Message;
+                messageInfo.Status = ImportStatus.Failed;
+                messageInfo.StatusMessage = ex.Message;
                 log.Error(Resource.MailProcessor_SingleMessageError, ex);
                 // The exception is rethrown after the finally block has run, so ProcessMessages
                 // decides whether to go on with the next message.
@@ -1787,9 +1787,9 @@ namespace LanvaNo
                 // Every attempted import adds exactly one report entry, whether it succeeded or
                 // failed. Warnings collected while storing attachments are appended to its status
                 // text.
-                senderrmsg.StatusMessage += warnLog.Trim();
-                senderrmsg.DateProcessed = DateTime.Now;
-                _statusReport.Messages.Add(senderrmsg);
+                messageInfo.StatusMessage += warnLog.Trim();
+                messageInfo.DateProcessed = DateTime.Now;
+                _statusReport.Messages.Add(messageInfo);
 
                 // Clean up temp file
                 try
@@ -2458,7 +2458,7 @@ namespace LanvaNo
         {
             string str;
             StringComparison stringComparison;
-            StringBuilder emailtext = new StringBuilder(";");
+            StringBuilder matchedKeywords = new StringBuilder(";");
 
             if (manager.ApplicationSettings.UseCaseSensitiveSearch)
                 stringComparison = StringComparison.CurrentCulture;
@@ -2469,7 +2469,7 @@ namespace LanvaNo
 
             foreach (string propertyName in m_Assignments.Keys)
             {
-                emailtext.Length = 1; // each property lists only its own keywords
+                matchedKeywords.Length = 1; // each property lists only its own keywords
                 string[] keywords = GetKeywordsOfAssignment(propertyName);
 
                 if (keywords != null)
@@ -2479,13 +2479,13 @@ namespace LanvaNo
                         // This is a substring search, so "art" also matches inside "party".
                         if (fulltext.IndexOf(one, stringComparison) >= 0)
                         {
-                            emailtext.AppendFormat("{0};", one);
+                            matchedKeywords.AppendFormat("{0};", one);
                         }
                     }
 
                     // The value has the form ";beta;gamma;". It is null when only the leading ';'
                     // is present.
-                    str = emailtext.Length == 1 ? null : emailtext.ToString();
+                    str = matchedKeywords.Length == 1 ? null : matchedKeywords.ToString();
                     if (!props.ContainsKey(propertyName))
                     {
                         props.Add(propertyName,
@@ -3007,10 +3007,10 @@ namespace LanvaNo
         /// <param name="keyWords"></param>
         /// <returns></returns>
         private string ClassifyExt(string text, NameValueCollection keyWords,
-            bool caseSensitive, bool useStemming, string stemmingLangugage)
+            bool caseSensitive, bool useStemming, string stemmingLanguage)
         {
             List<string> classificationList = new List<string>();
-            StringBuilder emailtext = new StringBuilder(";");
+            StringBuilder categorization = new StringBuilder(";");
 
             // user might input "\;"
             foreach (string terms in keyWords.AllKeys)
@@ -3019,7 +3019,7 @@ namespace LanvaNo
 
                 if (useStemming)
                 {
-                    handled = HasMatchesSafe(terms, text, stemmingLangugage);
+                    handled = HasMatchesSafe(terms, text, stemmingLanguage);
                 }
                 else
                 {
@@ -3037,12 +3037,12 @@ namespace LanvaNo
 
             foreach (string one in classificationList)
             {
-                emailtext.AppendFormat("{0};", one);
+                categorization.AppendFormat("{0};", one);
             }
 
-            if (emailtext.Length > 1)
+            if (categorization.Length > 1)
             {
-                return emailtext.ToString();
+                return categorization.ToString();
             }
             return null;
         }
@@ -3057,7 +3057,7 @@ namespace LanvaNo
         private string ClassifyStd(string text, NameValueCollection keyWords, bool caseSensitive)
         {
             List<string> classificationList = new List<string>();
-            StringBuilder emailtext = new StringBuilder(";");
+            StringBuilder categorization = new StringBuilder(";");
 
             // user might input "\;"
             foreach (string terms in keyWords.Keys)
@@ -3084,14 +3084,14 @@ namespace LanvaNo
 
             foreach (string one in classificationList)
             {
-                emailtext.AppendFormat("{0};", one);
+                categorization.AppendFormat("{0};", one);
             }
 
             // Matches for "Sales" and "Legal" give ";Sales;Legal;", with a category reached from
             // two entries listed once. No match gives null.
-            if (emailtext.Length > 1)
+            if (categorization.Length > 1)
             {
-                return emailtext.ToString();
+                return categorization.ToString();
             }
             return null;
         }
@@ -3130,7 +3130,7 @@ namespace LanvaNo
         {
             StringBuilder sb = new StringBuilder();
             StringBuilder sbReturn = new StringBuilder();
-            List<string> erroriffy = new List<string>();
+            List<string> undefinedProperties = new List<string>();
 
 
             foreach (string key in manager.PropertyMappingCollection.Collection.Keys)
@@ -3140,7 +3140,7 @@ namespace LanvaNo
                     manager.PropertyMappingCollection.Collection[key] != "" &&
                     !m_ammFacade.IsPropertyDefined(manager.PropertyMappingCollection.Collection[key]))
                 {
-                    erroriffy.Add(manager.PropertyMappingCollection.Collection[key]);
+                    undefinedProperties.Add(manager.PropertyMappingCollection.Collection[key]);
                 }
             }
 
@@ -3148,7 +3148,7 @@ namespace LanvaNo
             {
                 if (!m_ammFacade.IsPropertyDefined(keyword))
                 {
-                    erroriffy.Add(keyword);
+                    undefinedProperties.Add(keyword);
                 }
             }
 
@@ -3156,7 +3156,7 @@ namespace LanvaNo
             {
                 if (!m_ammFacade.IsPropertyDefined(manager.TagsCollection.Collection[key]))
                 {
-                    erroriffy.Add(manager.TagsCollection.Collection[key]);
+                    undefinedProperties.Add(manager.TagsCollection.Collection[key]);
                 }
             }
 
@@ -3173,9 +3173,9 @@ namespace LanvaNo
             }
 
 
-            if (erroriffy.Count > 0)
+            if (undefinedProperties.Count > 0)
             {
-                foreach (string one in erroriffy)
+                foreach (string one in undefinedProperties)
                 {
                     sb.AppendFormat("{0}{1}", string.Format(Resource.MailProcessor_CheckPropsError, one), Environment.NewLine);
                 }

@@ -257,14 +257,14 @@ namespace LanvaNo
         {
             string appPath = Util.GetAppPath();
 
-            string thrdNm = System.Threading.Thread.CurrentThread.CurrentCulture.Name;
-            string metPath = appPath + Path.DirectorySeparatorChar + thrdNm + Path.DirectorySeparatorChar + "ImapImporterTest.met";
+            string cultureName = System.Threading.Thread.CurrentThread.CurrentCulture.Name;
+            string metPath = appPath + Path.DirectorySeparatorChar + cultureName + Path.DirectorySeparatorChar + "ImapImporterTest.met";
 
             if (!System.IO.File.Exists(metPath))
             {
                 Util.EnvTemplateNotFound(metPath);
-                thrdNm = System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName;
-                metPath = appPath + Path.DirectorySeparatorChar + thrdNm + Path.DirectorySeparatorChar + "ImapImporterTest.met";
+                cultureName = System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName;
+                metPath = appPath + Path.DirectorySeparatorChar + cultureName + Path.DirectorySeparatorChar + "ImapImporterTest.met";
                 if (!System.IO.File.Exists(metPath))
                 {
                     Util.EnvTemplateNotFound(metPath);
