@@ -21,7 +21,7 @@ namespace LanvaNo
         private static System.Resources.ResourceManager resMan = null;
         private static System.Diagnostics.TraceSwitch mySwitch = new System.Diagnostics.TraceSwitch("TraceLevelSwitch", "Entire Application");
         /// <summary>
-        /// The ResourceManager uses the "GallaLix.Resource" base name from this assembly.
+        /// The ResourceManager uses the "LanvaNo.Resource" base name from this assembly.
         /// </summary>
         static Util()
         {
@@ -32,7 +32,7 @@ namespace LanvaNo
             {
                 System.Reflection.Assembly myAssembly;
                 myAssembly = System.Reflection.Assembly.GetExecutingAssembly();
-                resMan = new System.Resources.ResourceManager("GallaLix.Resource", myAssembly);
+                resMan = new System.Resources.ResourceManager("LanvaNo.Resource", myAssembly);
             }
 
         }
