@@ -174,47 +174,47 @@ namespace JallaNo
         /// </summary>
         private void UpdateResultField()
         {
-            string str = "";
-            string str2 = this.txtAndTerms.Text;
+            string alternatives = "";
+            string query = this.txtAndTerms.Text;
             if (this.txtExactTerms.Text.Length != 0)
             {
                 // Quotes are stripped so the phrase is wrapped only once. It is quoted only if a
                 // space remains after trimming.
-                string str3 = this.txtExactTerms.Text.Replace("\"", "").Trim();
-                if (str3.Contains(" "))
+                string exactPhrase = this.txtExactTerms.Text.Replace("\"", "").Trim();
+                if (exactPhrase.Contains(" "))
                 {
-                    str2 = str2 + " \"" + str3 + "\"";
+                    query = query + " \"" + exactPhrase + "\"";
                 }
                 else
                 {
-                    str2 = str2 + " " + str3;
+                    query = query + " " + exactPhrase;
                 }
             }
-            string[] strArray = new string[] { this.txtOr1Term.Text.Trim(), this.txtOr2Term.Text.Trim(), this.txtOr3Term.Text.Trim() };
-            foreach (string str4 in strArray)
+            string[] orTerms = new string[] { this.txtOr1Term.Text.Trim(), this.txtOr2Term.Text.Trim(), this.txtOr3Term.Text.Trim() };
+            foreach (string term in orTerms)
             {
-                if (!string.IsNullOrEmpty(str4))
+                if (!string.IsNullOrEmpty(term))
                 {
-                    if (str4.Contains(" "))
+                    if (term.Contains(" "))
                     {
-                        str = str + "\"" + str4.Replace("\"", "") + "\" OR ";
+                        alternatives = alternatives + "\"" + term.Replace("\"", "") + "\" OR ";
                     }
                     else
                     {
-                        str = str + str4.Replace("\"", "") + " OR ";
+                        alternatives = alternatives + term.Replace("\"", "") + " OR ";
                     }
                 }
             }
             // Drops the four-character " OR " left after the last non-empty alternative.
-            if (str.EndsWith(" OR "))
+            if (alternatives.EndsWith(" OR "))
             {
-                str = str.Substring(0, str.Length - 4);
+                alternatives = alternatives.Substring(0, alternatives.Length - 4);
             }
-            str2 = str2 + " " + str.Trim();
+            query = query + " " + alternatives.Trim();
             // Any run of two or more whitespace characters collapses to one space, covering the
             // separators added around empty fields.
-            str2 = Regex.Replace(str2, @"\s{2,}", " ");
-            this.txtResultTerm.Text = str2.Trim();
+            query = Regex.Replace(query, @"\s{2,}", " ");
+            this.txtResultTerm.Text = query.Trim();
         }
 
         public delegate void FiltersSetupHandler(string terms);

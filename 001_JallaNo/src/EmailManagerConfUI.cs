@@ -694,23 +694,23 @@ namespace JallaNo
         
         private void dgvTags_RowValidating(object sender, DataGridViewCellCancelEventArgs e)
         {
-            DataGridView dgvTags = (DataGridView)sender;
-            dgvTags.Rows[e.RowIndex].Cells[0].ErrorText = "";
-            dgvTags.Rows[e.RowIndex].Cells[1].ErrorText = "";
+            DataGridView dgv = (DataGridView)sender;
+            dgv.Rows[e.RowIndex].Cells[0].ErrorText = "";
+            dgv.Rows[e.RowIndex].Cells[1].ErrorText = "";
 
             // A row with both cells empty passes, so an untouched new row can be left. Only DBNull
             // counts as missing; an empty string counts as present.
-            if (dgvTags.Rows[e.RowIndex].Cells[0].Value != DBNull.Value
-                && dgvTags.Rows[e.RowIndex].Cells[1].Value == DBNull.Value)
+            if (dgv.Rows[e.RowIndex].Cells[0].Value != DBNull.Value
+                && dgv.Rows[e.RowIndex].Cells[1].Value == DBNull.Value)
             {
-                dgvTags.Rows[e.RowIndex].Cells[1].ErrorText = EmailManagerConfUImss.Main_DataIncompleteTagValue;
+                dgv.Rows[e.RowIndex].Cells[1].ErrorText = EmailManagerConfUImss.Main_DataIncompleteTagValue;
                 e.Cancel = true;
             }
 
-            if (dgvTags.Rows[e.RowIndex].Cells[1].Value != DBNull.Value
-                && dgvTags.Rows[e.RowIndex].Cells[0].Value == DBNull.Value)
+            if (dgv.Rows[e.RowIndex].Cells[1].Value != DBNull.Value
+                && dgv.Rows[e.RowIndex].Cells[0].Value == DBNull.Value)
             {
-                dgvTags.Rows[e.RowIndex].Cells[0].ErrorText = EmailManagerConfUImss.Main_DataIncompleteTagName;
+                dgv.Rows[e.RowIndex].Cells[0].ErrorText = EmailManagerConfUImss.Main_DataIncompleteTagName;
                 e.Cancel = true;
             }
         }
