@@ -650,8 +650,6 @@ namespace LanvaNo
         // Returns true 
         private bool HasUnmappedAddresses(MailHeader mh, Dictionary<string, string> unmappedAddCollection)
         {
-            bool hasUnmapped = false;
-
             StringBuilder allAddList = new StringBuilder();
             // The six lists are joined with ';' and split again with empty entries removed, so
             // empty fields add nothing.
@@ -673,7 +671,7 @@ namespace LanvaNo
                 }
             }
 
-            return hasUnmapped;
+            return false;
         }
 
         /// <summary>
@@ -682,9 +680,7 @@ namespace LanvaNo
         /// </summary>
         private string TempMessageFileName(Mime mess, EmailStorageFormat storageFormat)
         {
-            string filename = GenerateMessageFileName(mess, storageFormat);
-
-            return System.IO.Path.GetTempPath() + filename;
+            return System.IO.Path.GetTempPath() + GenerateMessageFileName(mess, storageFormat);
         }
 
         private string GenerateMessageFileName(Mime mess, EmailStorageFormat storageFormat)
@@ -737,7 +733,7 @@ namespace LanvaNo
             // limit the filename to 100 chars
             if (filename.Length > 100)
             {
-                filename = filename.Substring(0, (100)) + '~';
+                filename = filename.Substring(0, 100) + '~';
             }
 
             // A subject already ending in the extension, such as "notes.txt" stored as Text, does
@@ -794,7 +790,7 @@ namespace LanvaNo
             if (strFilename.Length > 100)
             {
                 string extension = Path.GetExtension(strFilename);
-                strFilename = strFilename.Substring(0, (100)) + '~' + extension;
+                strFilename = strFilename.Substring(0, 100) + '~' + extension;
             }
 
             return strFilename;
@@ -819,14 +815,12 @@ namespace LanvaNo
             {
                 rawName = attachment.ContentType_Name;
             }
-            else if (!string.IsNullOrEmpty((attachment.ContentID)))
+            else if (!string.IsNullOrEmpty(attachment.ContentID))
             {
                 rawName = attachment.ContentID;
             }
 
-            string filename = GetValidName(rawName, attachment.ContentTypeString, false);
-
-            return filename;
+            return GetValidName(rawName, attachment.ContentTypeString, false);
         }
 
         /// <summary>
@@ -852,7 +846,7 @@ namespace LanvaNo
 
             // Unlike the simple overload, the Content-ID wins here, because an HTML body refers to
             // inline parts by it. Having one marks the part as embedded.
-            if (!string.IsNullOrEmpty((attachment.ContentID)))
+            if (!string.IsNullOrEmpty(attachment.ContentID))
             {
                 fileName = attachment.ContentID;
                 isEmbeddedEntity = true;
@@ -952,8 +946,7 @@ namespace LanvaNo
             // Characters are removed, not replaced.
             foreach (char ch in invalidFileNameChars)
             {
-                string chStr = ch.ToString();
-                p = p.Replace(chStr, "");
+                p = p.Replace(ch.ToString(), "");
             }
 
             // Leading dots are stripped, so "..config" becomes "config".
@@ -1729,8 +1722,6 @@ namespace LanvaNo
                     mailMessageBody = m_TagDefs.RemoveTags(mailMessageBody);
                 }
 
-                Encoding encoding = null;
-
                 switch (storageFormat)
                 {
                     case EmailStorageFormat.PlainText:
@@ -1743,8 +1734,7 @@ namespace LanvaNo
                     case EmailStorageFormat.Html:
                         // UTF-8 can carry any character of the HTML body. StreamWriter writes a
                         // UTF-8 byte order mark with Encoding.UTF8.
-                        encoding = Encoding.UTF8;
-                        WriteStringToHtmlFile(mailMessageBody, tempCurrMsgFilename, encoding);
+                        WriteStringToHtmlFile(mailMessageBody, tempCurrMsgFilename, Encoding.UTF8);
                         break;
                     case EmailStorageFormat.Eml:
                         mess.ToFile(tempCurrMsgFilename);
@@ -2511,12 +2501,10 @@ namespace LanvaNo
             // or 
             // tablename(columnname)
             string propType = m_Assignments[propName];
-            string lookupList;
 
             if (propType.StartsWith("@")) // it is a loolup
             {
-                lookupList = propType.Substring(1);
-                return m_ammFacade.GetLookupListValues(lookupList);
+                return m_ammFacade.GetLookupListValues(propType.Substring(1));
             }
             else
             {

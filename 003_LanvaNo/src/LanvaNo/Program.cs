@@ -164,7 +164,7 @@ namespace LanvaNo
               log.Warn(Resource.Program_ICnotInstalledWarn);
               return;
             }
-            RegistryKey regKey = preKey.OpenSubKey(curProduct.ToString())?.OpenSubKey("CurrentVersion");
+            RegistryKey regKey = preKey.OpenSubKey(curProduct)?.OpenSubKey("CurrentVersion");
             if (regKey == null)
             {
               log.Warn(Resource.Program_ICnotInstalledWarn);
@@ -338,10 +338,8 @@ namespace LanvaNo
                 if(a is log4net.Appender.FileAppender)
                 {
                     log4net.Appender.FileAppender fa = (log4net.Appender.FileAppender)a;
-                    string 
-                    oldPath = Path.GetFileName(fa.File);
-                    string subFolder = logFolder;
-                    fa.File = Path.Combine(subFolder, Path.GetFileName(fa.File));
+                    string oldPath = Path.GetFileName(fa.File);
+                    fa.File = Path.Combine(logFolder, Path.GetFileName(fa.File));
                     // ActivateOptions must follow the change to File, or the appender keeps
                     // writing to the old file.
                     fa.ActivateOptions();

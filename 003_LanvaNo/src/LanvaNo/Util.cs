@@ -30,9 +30,7 @@ namespace LanvaNo
 
             if (resMan == null)
             {
-                System.Reflection.Assembly myAssembly;
-                myAssembly = System.Reflection.Assembly.GetExecutingAssembly();
-                resMan = new System.Resources.ResourceManager("LanvaNo.Resource", myAssembly);
+                resMan = new System.Resources.ResourceManager("LanvaNo.Resource", System.Reflection.Assembly.GetExecutingAssembly());
             }
 
         }
@@ -102,13 +100,8 @@ namespace LanvaNo
             Trace.WriteLine(DateTime.Now.ToString("g") + " " + localizedText);
         }
 
-        /// <summary>
-        /// Only ex.ToString() is written; caption and localizedText are computed but not used.
-        /// </summary>
         public static void ReportError(Exception ex)
         {
-            string caption = Resource.Util_ProgramCaptionMsg;
-            string localizedText = Util.GetExceptionDescription(ex);
             Trace.WriteLine(DateTime.Now.ToString("g") + " " + ex.ToString());
         }
 
@@ -119,8 +112,7 @@ namespace LanvaNo
 
         public static void LogError(string text, Exception ex)
         {
-            string strText = Util.GetErrorText(text, ex);
-            Trace.WriteLine(DateTime.Now.ToString("g") + " " + strText);
+            Trace.WriteLine(DateTime.Now.ToString("g") + " " + Util.GetErrorText(text, ex));
         }
 
         public static void LogInfo(string text)
@@ -128,24 +120,21 @@ namespace LanvaNo
             if (!Util.TraceInfo)
                 return;
 
-            string localText = text;
-            Trace.WriteLine(DateTime.Now.ToString("g") + " " + localText);
+            Trace.WriteLine(DateTime.Now.ToString("g") + " " + text);
         }
 
         public static void LogWarning(string text)
         {
             if (!TraceWarnings)
                 return;
-            string localText = text;
-            Trace.WriteLine(DateTime.Now.ToString("g") + " " + localText);
+            Trace.WriteLine(DateTime.Now.ToString("g") + " " + text);
         }
 
         public static void LogVerbose(string text)
         {
             if (!TraceVerbose)
                 return;
-            string localText = text;
-            Trace.WriteLine(DateTime.Now.ToString("g") + " " + localText);
+            Trace.WriteLine(DateTime.Now.ToString("g") + " " + text);
         }
 
         /// <summary>
@@ -239,9 +228,7 @@ namespace LanvaNo
         public static string GetAppPath()
         {
             Assembly assembly = Assembly.GetExecutingAssembly();
-            string executedPath;
-            executedPath = new Uri(assembly.GetName().CodeBase).LocalPath;
-            string execPath = Path.GetDirectoryName(executedPath);
+            string execPath = Path.GetDirectoryName(new Uri(assembly.GetName().CodeBase).LocalPath);
             // When running under a test runner whose path contains NUNIT or ZANEBUG, a fixed
             // directory is returned.
             if (execPath.IndexOf("NUNIT", StringComparison.InvariantCultureIgnoreCase) > 0
