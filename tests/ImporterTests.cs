@@ -131,12 +131,12 @@ namespace LanvaNo.Tests
 				string.Format(fx.Text("ImportStatus_FailedNum"), failed));
 		}
 
-		// ---- job 1: settings file
+		// ---- settings file
 
 		[Fact]
-		public void Job1_MissingOrBadSettingsAreReportedOnConsoleAndInErrorsTxt()
+		public void MissingOrBadSettingsAreReportedOnConsoleAndInErrorsTxt()
 		{
-			Case c = New("job1");
+			Case c = New("badsettings");
 			string errors = Path.Combine(c.App, "Errors.txt");
 			fx.Append(c.Account, "INBOX", Msg("Kept", "text"));
 
@@ -157,12 +157,12 @@ namespace LanvaNo.Tests
 			Assert.Equal(new[] { "Kept" }, fx.Subjects(c.Account, "INBOX"));
 		}
 
-		// ---- jobs 2, 4, 6 and 7: a plain run
+		// ---- a plain run
 
 		[Fact]
-		public void Job2_6_ImportsMessageAndAttachmentWithPropertiesHashAndReferenceAndLogsPerAccount()
+		public void ImportsMessageAndAttachmentWithPropertiesHashAndReferenceAndLogsPerAccount()
 		{
-			Case c = New("Job2Mixed");
+			Case c = New("PlainRun");
 			fx.Append(c.Account, "INBOX", Msg("Quote for March", "Please see the quote.", "Alice <alice@example.com>", "bob@example.com", null, Att("quote.pdf", "PDF-CONTENT")));
 			Run(c);
 
@@ -188,12 +188,12 @@ namespace LanvaNo.Tests
 			Assert.Equal(new[] { "Quote for March" }, fx.Subjects(c.Account, "INBOX"));
 		}
 
-		// ---- job 3: prerequisites
+		// ---- prerequisites
 
 		[Fact]
-		public void Job3_PrerequisitesListEveryProblemAndNothingIsRead()
+		public void PrerequisitesListEveryProblemAndNothingIsRead()
 		{
-			Case c = New("job3", "[DocumentTypes]\nMailMessage\n[Properties]\nSubject=Character\nHash=Integer\n[Options]\nMainAreaReadOnly=true\n");
+			Case c = New("prereq", "[DocumentTypes]\nMailMessage\n[Properties]\nSubject=Character\nHash=Integer\n[Options]\nMainAreaReadOnly=true\n");
 			fx.Append(c.Account, "INBOX", Msg("Untouched", "text"));
 			Run(c, "[Meridian]\nDefaultTargetFolder=\\Mail\\..\n[Property Mapping]\nFrom=Sender\n" +
 				"[Assignments]\nCustomer=@Customers\nCode=Nowhere(Code)\n[Settings]\nUseAdvancedSearch=True\n[Filters]\nRequiredInSubject=(open AND\n");
@@ -215,10 +215,10 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job3_VaultAndWorkArea()
+		public void VaultAndWorkArea()
 		{
 			// a vault that does not exist ends the run before mail is read
-			Case c = New("job3vault");
+			Case c = New("vaultcheck");
 			fx.Append(c.Account, "INBOX", Msg("Draft", "text"));
 			Run(c, "[Meridian]\nVaultname=Missing\n");
 			Assert.Contains(string.Format(fx.Text("MailProcessor_OpenVaultError"), "Missing", "srv"), c.Log);
@@ -233,12 +233,12 @@ namespace LanvaNo.Tests
 			Assert.Equal(new[] { "WorkAreas/Drafts/Mail/Draft.eml" }, Docs(c));
 		}
 
-		// ---- job 4: mailbox
+		// ---- mailbox
 
 		[Fact]
-		public void Job4_ReadsSubfoldersSkipsDeletedAndReportsMailboxErrors()
+		public void ReadsSubfoldersSkipsDeletedAndReportsMailboxErrors()
 		{
-			Case c = New("job4");
+			Case c = New("subfolders");
 			fx.CreateInboxFolder(c.Account, "Sub");
 			fx.Append(c.Account, "INBOX", Msg("In inbox", "a"));
 			fx.Append(c.Account, "INBOX", MessageFlags.Deleted, Msg("Marked deleted", "b"));
@@ -259,12 +259,12 @@ namespace LanvaNo.Tests
 			Assert.Contains(fx.Text("Program_ProgramTerminateMsg"), c.Log);
 		}
 
-		// ---- job 5: filters
+		// ---- filters
 
 		[Fact]
-		public void Job5_SubstringFiltersWholeWordCaseAndBody()
+		public void SubstringFiltersWholeWordCaseAndBody()
 		{
-			Case c = New("job5std");
+			Case c = New("filterstd");
 			fx.Append(c.Account, "INBOX", Msg("Invoice 42", "pay now"), Msg("Invoices list", "pay"), Msg("invoice spam", "x"),
 				Msg("Invoice 43", "contains promo inside"));
 			Run(c, "[Settings]\nMatchWholeWord=True\n[Filters]\nRequiredInSubject=invoice\nIgnoreIfSubjectContains=spam\nIgnoreIfBodyContains=PROMO\n");
@@ -276,33 +276,33 @@ namespace LanvaNo.Tests
 			// skipped messages stay in the mailbox (the imported one too: no move, no delete)
 			Assert.Equal(4, fx.Subjects(c.Account, "INBOX").Count);
 
-			Case cs = New("job5case");
+			Case cs = New("filtercase");
 			fx.Append(cs.Account, "INBOX", Msg("Invoice 1", "a"), Msg("invoice 2", "b"));
 			Run(cs, "[Settings]\nUseCaseSensitiveSearch=True\n[Filters]\nRequiredInSubject=invoice\n");
 			Assert.Equal(new[] { "Mail/invoice 2.eml" }, Docs(cs));
 		}
 
 		[Fact]
-		public void Job5_AdvancedLuceneQueriesCaseSensitiveAndStemming()
+		public void AdvancedLuceneQueriesCaseSensitiveAndStemming()
 		{
-			Case c = New("job5adv");
+			Case c = New("filteradv");
 			fx.Append(c.Account, "INBOX", Msg("Alpha report", "x"), Msg("alpha report", "y"), Msg("Alpha draft", "z"));
 			Run(c, "[Settings]\nUseAdvancedSearch=True\nUseCaseSensitiveSearch=True\n[Filters]\nRequiredInSubject=Alpha AND report\n");
 			Assert.Equal(new[] { "Mail/Alpha report.eml" }, Docs(c));
 
-			Case s = New("job5stem");
+			Case s = New("filterstem");
 			fx.Append(s.Account, "INBOX", Msg("One", "The dogs were running fast"), Msg("Two", "The cat walked"));
 			Run(s, "[Settings]\nUseAdvancedSearch=True\nUseStemming=True\n[Filters]\nRequiredInBody=run\n");
 			Assert.Equal(new[] { "Mail/One.eml" }, Docs(s));
 			Assert.Contains(Summary(2, 1, 1, 0), s.Log);
 		}
 
-		// ---- job 6: storage, properties, users, attachments
+		// ---- storage, properties, users, attachments
 
 		[Fact]
-		public void Job6_StorageFormatsAndTags()
+		public void StorageFormatsAndTags()
 		{
-			Case c = New("job6fmt");
+			Case c = New("formats");
 			fx.Append(c.Account, "INBOX", Msg("Rich", "plain part", html: "<p>Hello <b>rich</b> %Project=Apollo%</p>"), Msg("Plain", "Just text %Project=Gemini% end"));
 			Run(c, "[Settings]\nEmailStorageFormat=Auto\nRemoveProcessedTags=True\n[Tags]\nProject=Project\n");
 			Assert.Equal(new[] { "Mail/Plain.txt", "Mail/Rich.htm" }, Docs(c));
@@ -312,7 +312,7 @@ namespace LanvaNo.Tests
 			Assert.DoesNotContain("%Project", plain);
 			Assert.Contains("Property.Project=Gemini", Record(c, "Mail/Plain.txt"));
 
-			Case t = New("job6txt");
+			Case t = New("formattxt");
 			fx.Append(t.Account, "INBOX", Msg("Rich", "plain part %Project=Apollo%", html: "<p>Hello</p>"));
 			Run(t, "[Settings]\nEmailStorageFormat=Txt\n[Tags]\nProject=Project\n");
 			Assert.Equal(new[] { "Mail/Rich.txt" }, Docs(t));
@@ -320,7 +320,7 @@ namespace LanvaNo.Tests
 			Assert.Contains("Property.Project=Apollo", Record(t, "Mail/Rich.txt"));
 
 			// an inline image followed by a plain attachment: the HTML still points at the stored image
-			Case h = New("job6html");
+			Case h = New("formathtml");
 			BodyBuilder b = new BodyBuilder { HtmlBody = "<p><img src=\"cid:logo.png@1\"></p>" };
 			b.LinkedResources.Add("logo.png", Encoding.ASCII.GetBytes("PNG"), new ContentType("image", "png")).ContentId = "logo.png@1";
 			b.Attachments.Add("notes.pdf", Encoding.ASCII.GetBytes("notes"), new ContentType("application", "pdf"));
@@ -332,9 +332,9 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job6_KeywordCategoriesAndAssignmentsFromListsAndTables()
+		public void KeywordCategoriesAndAssignmentsFromListsAndTables()
 		{
-			Case c = New("job6kw");
+			Case c = New("keywords");
 			fx.Append(c.Account, "INBOX", Msg("Order from Acme", "Project code A1, invoice attached"), Msg("Hello", "nothing here"));
 			Run(c, "[Keywords]\nKeywords1=invoice\nCategorySet1=\\Finance\nKeywords2=order\nCategorySet2=\\Sales\n" +
 				"[Assignments]\nCustomer=@Customers\nCode=Projects(Code)\n");
@@ -349,9 +349,9 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job6_UserNamesMappingAndUnmappedList()
+		public void UserNamesMappingAndUnmappedList()
 		{
-			Case c = New("job6users");
+			Case c = New("usernames");
 			File.WriteAllText(Path.Combine(c.App, "UserNamesMappings.txt"), "; users\nalice@example.com = Alice Sample\nbob@example.com = Bob Sample\n");
 			fx.Append(c.Account, "INBOX", Msg("Mapped", "a"), Msg("Stranger", "b", "eve@elsewhere.org"));
 			Run(c, "[Settings]\nImportForUnmapped=False\nStoreUnmappedUsers=True\n");
@@ -368,9 +368,9 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job6_AttachmentsIgnoredRepeatedClashingAndVersions()
+		public void AttachmentsIgnoredRepeatedClashingAndVersions()
 		{
-			Case c = New("job6att");
+			Case c = New("attachments");
 			fx.Append(c.Account, "INBOX",
 				Msg("First", "a", attachments: new[] { Att("report.pdf", "one"), Att("scratch.tmp", "junk") }),
 				Msg("Second", "b", attachments: new[] { Att("report.pdf", "one") }),
@@ -387,7 +387,7 @@ namespace LanvaNo.Tests
 			Assert.Contains("Reference=" + id2, Record(c, "Mail/Third.eml"));
 			Assert.Equal("two", File.ReadAllText(Path.Combine(c.Vault, "Mail", "report (1).pdf")));
 
-			Case v = New("job6ver");
+			Case v = New("versions");
 			fx.Append(v.Account, "INBOX", Msg("First", "a", attachments: new[] { Att("report.pdf", "one") }),
 				Msg("Third", "c", attachments: new[] { Att("report.pdf", "two") }));
 			Run(v, "[Settings]\nAllowImportAttachmentsAsVersions=True\n");
@@ -397,9 +397,9 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job6_FailedMessageIsRevokedAndLeftInTheMailbox()
+		public void FailedMessageIsRevokedAndLeftInTheMailbox()
 		{
-			Case c = New("job6fail");
+			Case c = New("failed");
 			// a second attachment whose name is too long for the file system makes the message fail
 			fx.Append(c.Account, "INBOX", Msg("Good", "fine", attachments: new[] { Att("g.pdf", "g") }),
 				Msg("Broken", "x", attachments: new[] { Att("a.pdf", "first"), Att(new string('b', 300) + ".pdf", "second") }));
@@ -411,18 +411,18 @@ namespace LanvaNo.Tests
 			Assert.Equal(new[] { "Broken" }, fx.Subjects(c.Account, "INBOX"));
 		}
 
-		// ---- job 7: move or delete
+		// ---- move or delete
 
 		[Fact]
-		public void Job7_MovesOrDeletesImportedMessagesOnly()
+		public void MovesOrDeletesImportedMessagesOnly()
 		{
-			Case m = New("job7move");
+			Case m = New("move");
 			fx.Append(m.Account, "INBOX", Msg("Keep me", "x"), Msg("Take me", "y"));
 			Run(m, "[Mail]\nMoveToFolder=Done\\2009\n[Filters]\nRequiredInSubject=Take\n");
 			Assert.Equal(new[] { "Keep me" }, fx.Subjects(m.Account, "INBOX"));
 			Assert.Equal(new[] { "Take me" }, fx.Subjects(m.Account, "Done.2009")); // nested: the test Dovecot's separator is '.'
 
-			Case d = New("job7del");
+			Case d = New("delete");
 			fx.Append(d.Account, "INBOX", Msg("Keep me", "x"), Msg("Take me", "y"));
 			Run(d, "[Settings]\nDeleteMessages=True\n[Filters]\nRequiredInSubject=Take\n");
 			Assert.Equal(new[] { "Keep me" }, fx.Subjects(d.Account, "INBOX"));
@@ -430,12 +430,12 @@ namespace LanvaNo.Tests
 			Assert.Equal(new[] { "Mail/Take me.eml" }, Docs(d));
 		}
 
-		// ---- job 8: notices
+		// ---- notices
 
 		[Fact]
-		public void Job8_MailsSendersTheStatusesChosenInTheExeConfig()
+		public void MailsSendersTheStatusesChosenInTheExeConfig()
 		{
-			Case c = New("job8", Defs, "NotifyAboutSucceeded=true", "NotifyAboutSkipped=false");
+			Case c = New("notices", Defs, "NotifyAboutSucceeded=true", "NotifyAboutSkipped=false");
 			fx.Append(c.Account, "INBOX", Msg("Notice ok " + c.Account, "x", "carol@example.com"), Msg("Notice skip " + c.Account, "y", "dave@example.com"));
 			Run(c, "[Settings]\nUseStatusNotification=True\n[Filters]\nRequiredInSubject=ok\n");
 
@@ -447,12 +447,12 @@ namespace LanvaNo.Tests
 			Assert.DoesNotContain("Notice skip " + c.Account, sink);
 		}
 
-		// ---- job 9: Ctrl+C and UI culture
+		// ---- Ctrl+C and UI culture
 
 		[Fact]
-		public void Job9_CtrlCStopsTheRunCleanly()
+		public void CtrlCStopsTheRunCleanly()
 		{
-			Case c = New("job9stop");
+			Case c = New("ctrlc");
 			Random r = new Random(1);
 			MimeMessage[] many = Enumerable.Range(1, 200).Select(i =>
 			{
@@ -484,9 +484,9 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job9_UiCultureFromProductRegistryKeyOrUICultureSetting()
+		public void UiCultureFromProductRegistryKeyOrUICultureSetting()
 		{
-			Case c = New("job9lang");
+			Case c = New("culture");
 			string key = Path.Combine(c.Registry, "LocalMachine", "software", "teldavio");
 			Directory.CreateDirectory(Path.Combine(key, "prod", "currentversion"));
 			File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"Active Product\" type=\"string\">Prod</value>\n</values>");
@@ -495,13 +495,13 @@ namespace LanvaNo.Tests
 			Assert.Contains(string.Format(fx.Text("Program_SetUICultureMsg"), "de"), c.Log);
 			Assert.DoesNotContain(fx.Text("Program_ICnotInstalledWarn"), c.Log);
 
-			Case o = New("job9cfg", Defs, "UICulture=fr");
+			Case o = New("culturecfg", Defs, "UICulture=fr");
 			o.Registry = c.Registry;
 			Run(o);
 			Assert.Contains(string.Format(fx.Text("Program_SetUICultureMsg"), "fr"), o.Log);
 
 			// an active product without its own key keeps the system culture, and the run goes on
-			Case g = New("job9gone");
+			Case g = New("culturegone");
 			key = Path.Combine(g.Registry, "LocalMachine", "software", "teldavio");
 			Directory.CreateDirectory(key);
 			File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"Active Product\" type=\"string\">Gone</value>\n</values>");

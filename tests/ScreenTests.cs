@@ -186,7 +186,7 @@ namespace LanvaNo.Tests
 		#endregion
 
 		[Fact]
-		public void Job10_OpensShowsEditsSavesInPlaceAndAsksOnClose()
+		public void OpensShowsEditsSavesInPlaceAndAsksOnClose()
 		{
 			string ini = Write("mail.ini", Ini);
 			var seen = Run(new[] { ini }, f =>
@@ -217,7 +217,7 @@ namespace LanvaNo.Tests
 		}
 
 		[Fact]
-		public void Job11_GridsAdvancedSearchAndSslPort()
+		public void GridsAdvancedSearchAndSslPort()
 		{
 			string ini = Write("mail.ini", Ini);
 			var seen = Run(new[] { ini }, f =>
