@@ -222,6 +222,11 @@ namespace LanvaNo.Tests
 			string ini = Write("mail.ini", Ini);
 			var seen = Run(new[] { ini }, f =>
 			{
+				DataGridView keywords = Get<DataGridView>(f, "dgvKeywords");
+				keywords.Rows[0].Cells[0].Selected = true;
+				Get<Button>(f, "btnKeywordsAdvanced").PerformClick(); // an existing row's terms as the only change
+				Assert.True(Get<Button>(f, "btnApply").Enabled);
+
 				Get<Button>(f, "btnTagsAddNew").PerformClick();
 				Assert.Equal("New tag name4|IC property4", Rows(f, "dgvTags")[2]);
 				Assert.True(Get<Button>(f, "btnApply").Enabled);
@@ -240,9 +245,8 @@ namespace LanvaNo.Tests
 				Assert.Equal("invoice \"due date\" paid OR unpaid", Get<TextBox>(f, "txtFiltersRequiredSubject").Text);
 				Get<DataGridView>(f, "dgvKeywords").ClearSelection();
 				Get<Button>(f, "btnKeywordsAdvanced").PerformClick();
-				Assert.Equal("offer|Sales", Rows(f, "dgvKeywords")[0]);
+				Assert.Equal("offer \"signed deal\"|Sales", Rows(f, "dgvKeywords")[0]);
 				Assert.Equal("quote OR offer|categoryA;categoryB", Rows(f, "dgvKeywords")[1]);
-				DataGridView keywords = Get<DataGridView>(f, "dgvKeywords");
 				keywords.Rows[0].Cells[0].Selected = true;
 				keywords.ContextMenuStrip.Items["toolStripMenuDeleteKeywords"].PerformClick();
 				keywords.Rows[0].Cells[0].Selected = true; // "quote OR offer"; the deleted row stays in the table until saved
@@ -254,10 +258,10 @@ namespace LanvaNo.Tests
 				Assert.Equal("993", Get<TextBox>(f, "txtMBoxPort").Text);
 				Raise(ssl, "OnClick", EventArgs.Empty);
 				Assert.Equal("143", Get<TextBox>(f, "txtMBoxPort").Text);
-			}, Click("No"), Click("Yes"), Query("invoice", "\"due date\"", "paid", "unpaid", ""), Query("", "", "quote", "offer", ""),
+			}, Query("offer", "signed deal", "", "", ""), Click("No"), Click("Yes"), Query("invoice", "\"due date\"", "paid", "unpaid", ""), Query("", "", "quote", "offer", ""),
 				Click("Yes"), Query("bid", "", "", "", ""), Click("No"));
 
-			Assert.Equal(new[] { "Tag delete", "Tag delete", "Text required in the message subject", "Advanced keywords setup",
+			Assert.Equal(new[] { "Advanced keywords setup", "Tag delete", "Tag delete", "Text required in the message subject", "Advanced keywords setup",
 				"Keywords delete", "Advanced keywords setup", "Warning" }, seen);
 			Assert.Equal(Ini, File.ReadAllText(ini)); // closed without saving
 		}

@@ -820,9 +820,12 @@ namespace JallaNo
                 try
                 {
                     // The grid row's own item takes the terms, whatever the sort order and the
-                    // deleted rows. With nothing selected, rowIndex is -1; the grid's empty new
-                    // row has no item. Both throw here, and the catch appends a new row instead.
-                    ((DataRowView)dgvKeywords.Rows[rowIndex].DataBoundItem)[0] = terms;
+                    // deleted rows, and ends its edit, so RowChanged marks the change. With nothing
+                    // selected, rowIndex is -1; the grid's empty new row has no item. Both throw
+                    // here, and the catch appends a new row instead.
+                    DataRowView item = (DataRowView)dgvKeywords.Rows[rowIndex].DataBoundItem;
+                    item[0] = terms;
+                    item.EndEdit();
                 }
                 catch
                 {
